@@ -1,0 +1,80 @@
+using System;
+using EvteTo.VIClient.Utility;
+using EvteTo.VIClient.Addins2.VMBase;
+using EvteTo.VIClient.Plugins2;
+using EvteTo.VIClient.Plugins2.UI;
+using Vmomi = EvteTo.Vim;
+using VmomiSupport;
+
+namespace EvteTo.net.RBDAutomation
+{
+    /// <summary>
+    /// Holds the state of one server session: service handles, the service instance, both
+    /// extensions and the session key that ConnectionId is built from.
+    /// </summary>
+    public class VIAutomation
+    {
+        private EvteTo.Vim.Extension _srvExtension;
+        private EvteTo.Vim.Extension _rdbSrvExtension;
+        private String _key;
+        private Service _service;
+        private VIApp _ConnectivityService;
+        private EvteTo.Vim.ServiceInstanceContent _serviceInstanceContent;
+        private ManagedObjectReference _serviceInstance;
+        private String _vCenterGuid;
+
+        public VIAutomation(VIApp _ConnectivityService, Service _service, EvteTo.Vim.ServiceInstanceContent _serviceInstanceContent, ServerInfo srv, Vmomi.Extension _srvExtension, Vmomi.Extension _rdbSrvExtension)
+        {
+            this.ConnectivityService = _ConnectivityService;
+            this.service = _service;
+            this.serviceInstanceContent = _serviceInstanceContent;
+            this.serviceInstance = srv.ServiceInstance;
+
+            // The GUID comes from the service instance's ServerUuid, not from either extension.
+            this.vCenterGuid = serviceInstance.ServerUuid;
+            this.key = srv.UserSession.Key;
+
+            this.srvExtension = _srvExtension;
+            this.rdbSrvExtension = _rdbSrvExtension;
+        }
+
+        public String ConnectionId
+        {
+            get
+            {
+                // The DN is rooted at the session key, so two sessions to the same server get
+                // different connection IDs.
+                return DistinguishedName.AppendRdn("/" + key, "RbdServiceInstance", "RbdServiceInstance-ServiceInstance");
+            }
+        }
+
+        public Vmomi.Extension srvExtension
+        {
+            get { return _srvExtension; }
+            protected set { _srvExtension = value; }
+        }
+        public Vmomi.Extension rdbSrvExtension
+        {
+            get { return _rdbSrvExtension; }
+            protected set { _rdbSrvExtension = value; }
+        }
+        public Vmomi.Extension CreateExtension()
+        {
+            // Replaces whatever extension the constructor stored; references to the earlier
+            // srvExtension still point to the old instance.
+            this.srvExtension = Vmomi.Extension.NewInstance();
+            this.srvExtension.Key = ("com.evteto.rbd.gui");
+            return this.srvExtension;
+        }
+        public String key { get { return _key; } protected set { _key = value; } }
+        public Service service { get { return _service; } set { _service = value; } }
+        public VIApp ConnectivityService { get { return _ConnectivityService; } set { _ConnectivityService = value; } }
+        public EvteTo.Vim.ServiceInstanceContent serviceInstanceContent { get { return _serviceInstanceContent; } protected set { _serviceInstanceContent = value; } }
+        public ManagedObjectReference serviceInstance { get { return _serviceInstance; } protected set { _serviceInstance = value; } }
+        public String vCenterGuid { get { return _vCenterGuid; } protected set { _vCenterGuid = value; } }
+        /// <summary>
+        /// Uses the first entry of ServerList; returns null when no connectivity service is set.
+        /// </summary>
+        public String userName { get { return (ConnectivityService != null) ? ConnectivityService.ServerList[0].UserSession.UserName : null; } }
+    }
+}
