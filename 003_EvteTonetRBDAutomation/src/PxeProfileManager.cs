@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvteTo.net.RBDAutomation.Types;
 using EvteTo.net.RBDAutomation.Utility;
-using RbdApi = EvteTo.DeployAutomation.SoapService50.RbdApi;
 
 namespace EvteTo.net.RBDAutomation
 {

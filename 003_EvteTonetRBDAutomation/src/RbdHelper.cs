@@ -4,17 +4,13 @@ using System.Runtime.Serialization.Formatters.Soap;
 using System.Text;
 using EvteTo.net.ImageBuilder.Impl;
 using EvteTo.net.ImageBuilder.Types;
-using EvteTo.Vim;
+using Vmomi;
 using EvteTo.net.ImageBuilder;
 using System.Threading;
-using EvteTo.net.ImageBuilder.Types.VCenter;
 using System.Xml.Serialization;
 using System.Web.Services.Protocols;
 using EvteTo.net.RBDAutomation.Interop;
 using VirtualInfrastructure;
-using Vmomi = EvteTo.Vim;
-using ImagefactoryApi = EvteTo.ImageBuilder.SoapService50.ImagefactoryApi;
-using RbdApi = EvteTo.DeployAutomation.SoapService50.RbdApi;
 using EvteTo.net.RBDAutomation.Utility;
 using VmomiSupport;
 
@@ -264,7 +260,7 @@ namespace EvteTo.net.RBDAutomation
             {
                 Id = moref.Value,
                 WsdlTypeName = moref.type,
-                ServerUuid = moref.Value,
+                ServerUuid = client.vCenterGuid,
                 Uid = DistinguishedName.AppendRdn(client.ConnectionId, moref.type, moref.type + "-" + moref.Value)
             };
 

@@ -1,9 +1,5 @@
 using System;
-using EvteTo.VIClient.Utility;
-using EvteTo.VIClient.Addins2.VMBase;
 using EvteTo.VIClient.Plugins2;
-using EvteTo.VIClient.Plugins2.UI;
-using Vmomi = EvteTo.Vim;
 using VmomiSupport;
 
 namespace EvteTo.net.RBDAutomation
@@ -14,16 +10,16 @@ namespace EvteTo.net.RBDAutomation
     /// </summary>
     public class VIAutomation
     {
-        private EvteTo.Vim.Extension _srvExtension;
-        private EvteTo.Vim.Extension _rdbSrvExtension;
+        private Vmomi.Extension _srvExtension;
+        private Vmomi.Extension _rdbSrvExtension;
         private String _key;
         private Service _service;
         private VIApp _ConnectivityService;
-        private EvteTo.Vim.ServiceInstanceContent _serviceInstanceContent;
+        private Vmomi.ServiceInstanceContent _serviceInstanceContent;
         private ManagedObjectReference _serviceInstance;
         private String _vCenterGuid;
 
-        public VIAutomation(VIApp _ConnectivityService, Service _service, EvteTo.Vim.ServiceInstanceContent _serviceInstanceContent, ServerInfo srv, Vmomi.Extension _srvExtension, Vmomi.Extension _rdbSrvExtension)
+        public VIAutomation(VIApp _ConnectivityService, Service _service, Vmomi.ServiceInstanceContent _serviceInstanceContent, ServerInfo srv, Vmomi.Extension _srvExtension, Vmomi.Extension _rdbSrvExtension)
         {
             this.ConnectivityService = _ConnectivityService;
             this.service = _service;
@@ -69,7 +65,7 @@ namespace EvteTo.net.RBDAutomation
         public String key { get { return _key; } protected set { _key = value; } }
         public Service service { get { return _service; } set { _service = value; } }
         public VIApp ConnectivityService { get { return _ConnectivityService; } set { _ConnectivityService = value; } }
-        public EvteTo.Vim.ServiceInstanceContent serviceInstanceContent { get { return _serviceInstanceContent; } protected set { _serviceInstanceContent = value; } }
+        public Vmomi.ServiceInstanceContent serviceInstanceContent { get { return _serviceInstanceContent; } protected set { _serviceInstanceContent = value; } }
         public ManagedObjectReference serviceInstance { get { return _serviceInstance; } protected set { _serviceInstance = value; } }
         public String vCenterGuid { get { return _vCenterGuid; } protected set { _vCenterGuid = value; } }
         /// <summary>

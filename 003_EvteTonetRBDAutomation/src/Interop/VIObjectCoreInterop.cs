@@ -1,6 +1,5 @@
 using System;
 using EvteTo.net.RBDAutomation.Utility;
-using Vmomi = EvteTo.Vim;
 using VmomiSupport;
 using EvteTo.net.RBDAutomation.Types;
 

@@ -1,4 +1,3 @@
-using RbdApi = EvteTo.Vim.RbdApi;
 using System.Collections;
 
 namespace EvteTo.net.RBDAutomation.Types

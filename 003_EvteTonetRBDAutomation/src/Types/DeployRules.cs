@@ -1,5 +1,4 @@
 using EvteTo.net.RBDAutomation.Interop;
-using Vmomi = EvteTo.Vim;
 using EvteTo.net.RBDAutomation.Utility;
 
 namespace EvteTo.net.RBDAutomation.Types

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Vmomi = EvteTo.Vim;
 using VirtualInfrastructure;
 using VmomiSupport;
 

@@ -1,7 +1,6 @@
 using EvteTo.VIClient.Plugins2;
 using EvteTo.net.RBDAutomation.Interop;
 using EvteTo.net.RBDAutomation.Utility;
-using Vmomi = EvteTo.Vim;
 
 namespace EvteTo.net.RBDAutomation.Types
 {

@@ -37,5 +37,9 @@ namespace EvteTo.net.RBDAutomation.Types
         {
             mask = _mask;
         }
+        public override string ToString()
+        {
+            return mask;
+        }
     }
 }

@@ -54,5 +54,9 @@ namespace EvteTo.net.RBDAutomation.Types
         {
             startingMacAddress = _startingMacAddress;
         }
+        public override string ToString()
+        {
+            return startingMacAddress;
+        }
     }
 }

@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using EvteTo.net.RBDAutomation;
+using EvteTo.net.RBDAutomation.Types;
+using EvteTo.net.RBDAutomation.Utility;
+using Xunit;
+
+namespace AutoDeploy.Tests
+{
+   /// <summary>
+   /// The Auto Deploy library (003) against the stand-in servers, through the calls the plug-in makes.
+   /// </summary>
+   public class RbdAutomationTests : IDisposable
+   {
+      private const string ManagementNetwork = "key-vim-profile-host-HostPortgroupProfile-ManagementNetwork";
+      private readonly StandInServers servers = new StandInServers();
+
+      public void Dispose()
+      {
+         servers.Dispose();
+      }
+
+      private static RbdApi.RulePattern[] Patterns(params string[] attributesAndPatterns)
+      {
+         return Enumerable.Range(0, attributesAndPatterns.Length / 2).Select(i =>
+            new RbdApi.RulePattern { attribute = attributesAndPatterns[2 * i], pattern = attributesAndPatterns[2 * i + 1], type = "none" }).ToArray();
+      }
+
+      private static ProfilePath Path(ProfilePathType type, string profilePath, string policyId, params ProfileParameter[] parameters)
+      {
+         ProfilePath path = new ProfilePath(type, profilePath, policyId, true);
+         foreach (ProfileParameter parameter in parameters)
+            path.parameters.Add(parameter.name, parameter);
+         return path;
+      }
+
+      /// <summary>
+      /// Host name, MAC and IPv4 address for hosts .11 to .13 of the management network, as the
+      /// answer template form builds it.
+      /// </summary>
+      private static HostProfileAnswerTemplate Template(Vmomi.Profile.Profile profile)
+      {
+         HostProfileAnswerTemplate template = new HostProfileAnswerTemplate(profile, "192.168.10.11", 2);
+         foreach (ProfilePath path in new[] {
+            Path(ProfilePathType.hostname, "network.dnsConfig", "HostNamePolicy",
+               new ProfileParameter("hostName", new ProfileParameterValueHostName { prefix = "esx", startingNumber = 1 })),
+            Path(ProfilePathType.mac, ManagementNetwork, "MacAddressPolicy",
+               new ProfileParameter("mac", new ProfileParameterValueMacRange("00:50:56:0b:00:11"))),
+            Path(ProfilePathType.ip, ManagementNetwork, "IpAddressPolicy",
+               new ProfileParameter("address", new ProfileParameterValueIpRange("192.168.10.111")),
+               new ProfileParameter("subnetmask", new ProfileParameterValueIpMask("255.255.255.0"))) })
+            template.profilePath.Add(path.getKey(), path);
+         return template;
+      }
+
+      [Fact]
+      public void ClientIsValidOnlyWhereTheAutoDeployServerRuns()
+      {
+         RbdClient client = servers.Connect();
+         Assert.True(client.valid);
+         Assert.Equal("vc01.lab.local", client.InstanceName);
+
+         XmlElement withoutAutoDeploy = (XmlElement)servers.Description.DocumentElement["server"].CloneNode(true);
+         withoutAutoDeploy.RemoveChild(withoutAutoDeploy["autodeploy"]);
+         withoutAutoDeploy.SetAttribute("name", "vc02.lab.local");
+         withoutAutoDeploy.SetAttribute("uuid", Guid.NewGuid().ToString());
+         Assert.False(servers.Connect(servers.Start(withoutAutoDeploy)).valid);
+      }
+
+      [Fact]
+      public void ConfigurationManagerReadsTheServerPage()
+      {
+         XmlElement autodeploy = servers.Description.DocumentElement["server"]["autodeploy"];
+         ConfigurationManager configuration = servers.Connect().configurationManager;
+
+         Assert.True(configuration.getInfo());
+         Assert.Equal(autodeploy.GetAttribute("biosDhcpFileName"), configuration.biosDhcpFileName);
+         Assert.Equal(autodeploy.GetAttribute("efiDhcpFileName"), configuration.efiDhcpFileName);
+         Assert.Equal(autodeploy.GetAttribute("bootUrl"), configuration.gPxeBootUrl);
+         Assert.Equal(new Uri(autodeploy.GetAttribute("bootUrl")).Host, configuration.AutodeployHostName);
+         Assert.Equal(autodeploy.GetAttribute("bootUrl").Replace("tramp", "host"), configuration.hostBootCfgUrl);
+         Assert.Equal(autodeploy.GetAttribute("cacheSize"), configuration.cacheSize);
+         Assert.Equal(autodeploy.GetAttribute("cacheSpaceInUse"), configuration.cacheSpaceInUse);
+      }
+
+      [Fact]
+      public void DeployRulesAndTheLiveRuleSetComeBackWithTheirItemsAndPatterns()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.Profile.Profile profile = StandInServers.Find<Vmomi.Profile.Profile>(client, "IPv6 profile");
+         Vmomi.Folder folder = StandInServers.Find<Vmomi.Folder>(client, "Spare");
+         client.CreateDeployRule("Dell hosts", Patterns("vendor", "Dell Inc."), new object[] { profile, null });
+         DeployRule hp = client.CreateDeployRule("HP hosts", Patterns("vendor", "HP", "model", "ProLiant DL360p Gen8", "model", "DL380,x"), new object[] { folder });
+         client.ActivateDeployRule(hp);
+
+         Assert.Equal(new[] { "Dell hosts", "HP hosts" }, client.GetDeployRule(null).Select(rule => rule.Name).OrderBy(name => name));
+         Assert.Equal(hp.Uid, client.GetDeployRule(new[] { "hp*" }).Single().Uid);
+         Assert.Equal(hp.Uid, client.GetLiveRuleSet().RuleList.Single().Uid);
+         Assert.Same(profile, client.GetDeployRule(new[] { "Dell hosts" }).Single().ItemList.Single());
+         Assert.Same(folder, hp.ItemList.Single());
+         Assert.Equal("vendor=HP ,model=ProLiant DL360p Gen8,DL380\\,x", hp.PatternListToString());
+         Assert.Equal("vendor=HP \\par \\tab \\tab     model=ProLiant DL360p Gen8 \\par \\tab \\tab     model=DL380,x", hp.PatternListToRtf());
+      }
+
+      [Fact]
+      public void CreatedRuleMatchesHostsWhileActive()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.HostSystem esx01 = StandInServers.Find<Vmomi.HostSystem>(client, "esx01.lab.local");
+         Vmomi.HostSystem esx03 = StandInServers.Find<Vmomi.HostSystem>(client, "esx03.lab.local");
+         DeployRule rule = client.CreateDeployRule("Rack 1", Patterns("oemstring", "rack 1"),
+            new object[] { StandInServers.Find<Vmomi.ClusterComputeResource>(client, "Cluster-A") });
+         Assert.Empty(client.GetVMHostMatchingRules(esx01));
+
+         client.ActivateDeployRule(rule);
+         Assert.Equal(rule.Uid, client.GetLiveRuleSet().RuleList.Single().Uid);
+         Assert.Equal(rule.Uid, client.GetVMHostMatchingRules(esx01).Single().Uid);
+         Assert.Empty(client.GetVMHostMatchingRules(esx03));
+
+         client.UpdateDeployRule(rule, Patterns("oemstring", "Rack 2"), rule.ItemList);
+         Assert.Empty(client.GetVMHostMatchingRules(esx01));
+         Assert.Equal(rule.Uid, client.GetVMHostMatchingRules(esx03).Single().Uid);
+
+         client.DeactivateDeployRule(rule);
+         Assert.Empty(client.GetLiveRuleSet().RuleList);
+         Assert.Empty(client.GetVMHostMatchingRules(esx03));
+      }
+
+      [Fact]
+      public void HostsAreTestedAndRepairedAgainstTheirMatchingRules()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.HostSystem esx01 = StandInServers.Find<Vmomi.HostSystem>(client, "esx01.lab.local");
+         DeployRule dell = client.CreateDeployRule("Dell hosts", Patterns("vendor", "Dell Inc."), new object[] {
+            StandInServers.Find<Vmomi.Profile.Profile>(client, "IPv6 profile"), StandInServers.Find<Vmomi.Folder>(client, "Spare") });
+         client.ActivateDeployRule(dell);
+         pxeHostSystem dellHost = new pxeHostSystem(esx01, client);
+         pxeHostSystem hpHost = new pxeHostSystem(StandInServers.Find<Vmomi.HostSystem>(client, "esx03.lab.local"), client);
+
+         Assert.Equal(dell.Uid, dellHost.GetDeployRules(true).Single().Uid);
+         Assert.Empty(hpHost.GetDeployRules(true));
+         Assert.Null(dellHost.getImageProfile());
+         Assert.Equal(DeployRuleCheckStatus.NonCompliant, dellHost.TestDeployRuleSetCompliance());
+         Assert.Equal(2, dellHost.testResult.ItemList.Length);
+         Assert.Equal(DeployRuleCheckStatus.Compliant, hpHost.TestDeployRuleSetCompliance());
+         // A new client finds the saved result in the settings folder.
+         Assert.Equal(DeployRuleCheckStatus.NonCompliant, new pxeHostSystem(esx01, servers.Connect()).deployRuleCheckStatus);
+
+         Assert.Equal(DeployRuleCheckStatus.Compliant, dellHost.RepairDeployRuleSetCompliance());
+         Assert.Equal(DeployRuleCheckStatus.Compliant, dellHost.TestDeployRuleSetCompliance());
+      }
+
+      [Fact]
+      public void ApplyingImageProfilesUploadsEachPackageOnce()
+      {
+         RbdClient client = servers.Connect();
+         RemoteImageProfile standard = StandInServers.ImageProfile("Lab-5.0.0-standard");
+         RemoteImageProfile noStorage = StandInServers.ImageProfile("Lab-5.0.0-no-storage");
+         List<string> uploads = new List<string>();
+         UploadMessageEventHandler onMessage = message => { if (message.StartsWith("Uploaded")) uploads.Add(message); };
+         RbdClient.UploadMessage += onMessage;
+         try
+         {
+            pxeHostSystem esx01 = new pxeHostSystem(StandInServers.Find<Vmomi.HostSystem>(client, "esx01.lab.local"), client);
+            esx01.ApplyESXImageProfile(standard);
+            Assert.Equal(standard.VibList.Length, uploads.Count);
+            Assert.All(standard.VibList, vib => Assert.NotNull(client.WaiterManager.CacheContentBaseUrl("vib", vib.Guid)));
+
+            Vmomi.HostSystem esx02 = StandInServers.Find<Vmomi.HostSystem>(client, "esx02.lab.local");
+            new pxeHostSystem(esx02, client).ApplyESXImageProfile(noStorage);
+            Assert.Equal(standard.VibList.Length, uploads.Count);
+            Assert.Equal(standard.Uid, esx01.getImageProfile().Uid);
+            Assert.Equal(noStorage.Uid, client.GetVMHostImageProfile(esx02).Uid);
+         }
+         finally
+         {
+            RbdClient.UploadMessage -= onMessage;
+         }
+      }
+
+      [Fact]
+      public void PxeProfilesAreFoundByNameAndWildcard()
+      {
+         RbdClient client = servers.Connect();
+         RemoteImageProfile standard = StandInServers.ImageProfile("Lab-5.0.0-standard");
+         RemoteImageProfile noStorage = StandInServers.ImageProfile("Lab-5.0.0-no-storage");
+         RbdHelper.ConvertToRbdMoRef(client, standard);
+         RbdHelper.ConvertToRbdMoRef(client, noStorage);
+
+         Assert.Equal(2, client.PxeProfileManager.GetProfilesByName(null).Count);
+         Assert.Equal(standard.Name, client.PxeProfileManager.GetProfilesByName(new[] { standard.Uid }).Single().ImageProfile.Name);
+         Assert.Equal(2, client.PxeProfileManager.GetProfilesByName(new[] { "IP-*" }).Count);
+         Assert.Equal(noStorage.Uid, client.PxeProfileManager.GetProfilesByName(new[] { "*-no-storage-*" }).Single().Name);
+      }
+
+      [Fact]
+      public void AnswerTemplateFillsTheEmptyParametersOfEachHost()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.Profile.Host.HostProfile profile = StandInServers.Find<Vmomi.Profile.Host.HostProfile>(client, "Cluster-A profile");
+         HostProfileAnswerTemplate template = Template(profile);
+         Vmomi.HostSystem esx02 = StandInServers.Find<Vmomi.HostSystem>(client, "esx02.lab.local");
+
+         Vmomi.Profile.Host.AnswerFile answer = template.getAnswerFile("192.168.10.12", profile.Execute(esx02, null).RequireInput);
+         Dictionary<string, object> values = answer.UserInput.SelectMany(input => input.Parameter).ToDictionary(value => value.Key, value => value.Value);
+         Assert.Equal("esx2", values["hostName"]);
+         Assert.Equal("00:50:56:0b:00:12", values["mac"]);
+         Assert.Equal("192.168.10.112", values["address"]);
+         Assert.Equal("255.255.255.0", values["subnetmask"]);
+         Assert.Equal(-1, template.getHostIndex("192.168.10.14"));
+         Assert.Equal(-1, template.getHostIndex("192.168.10.10"));
+
+         string xml = template.getXML();
+         Assert.Contains("<policyId>IpAddressPolicy</policyId>\n<profilePath>network.hostPortGroup[\"" + ManagementNetwork + "\"].ipConfig</profilePath>", xml);
+         Assert.Contains("<key>subnetmask</key>\n<value xsi:type=\"xsd:string\">255.255.255.0</value>", xml);
+         Assert.Contains("<key>mac</key>\n<value xsi:type=\"xsd:string\">00:50:56:0b:00:11</value>", xml);
+         Assert.Contains("<key>hostName</key>\n<value xsi:type=\"xsd:string\">esx1</value>", xml);
+      }
+
+      [Fact]
+      public void ValueGeneratorsGiveEachHostItsValue()
+      {
+         Assert.Equal("192.168.10.115", new ProfileParameterValueIpRange("192.168.10.111").getNext(4));
+         Assert.Equal("From:192.168.10.111  To:192.168.10.113", new ProfileParameterValueIpRange("192.168.10.111").getRange(2));
+         Assert.Equal("2001:db8::10", new ProfileParameterValueIpV6Range("2001:db8::a").getNext(6));
+         Assert.Equal("From:2001:db8::a  To:2001:db8::c", new ProfileParameterValueIpV6Range("2001:db8::a").getRange(2));
+         Assert.Equal("64", new ProfileParameterValueIpV6Prefixlen(64m).getNext(5));
+         Assert.Equal("From:esx7  To:esx9", new ProfileParameterValueHostName { prefix = "esx", startingNumber = 7 }.getRange(2));
+      }
+
+      [Fact]
+      public void HostProfileNeedingInputIsAppliedWithTheTemplate()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.HostSystem esx02 = StandInServers.Find<Vmomi.HostSystem>(client, "esx02.lab.local");
+         pxeHostSystem host = new pxeHostSystem(esx02, client);
+         Vmomi.Profile.Host.HostProfile profile = host.getAssociatedProfile();
+
+         Assert.True(host.ApplyHostProfileAnswer(Template(profile)));
+         Assert.Same(profile, esx02.AppliedProfile);
+         Assert.Equal("esx2", esx02.AppliedInput["network.dnsConfig-HostNamePolicy/hostName"]);
+         Assert.Equal("192.168.10.112", esx02.AppliedInput[ManagementNetwork + "-IpAddressPolicy/address"]);
+      }
+
+      [Fact]
+      public void AnswerTemplatesSurviveTheirFile()
+      {
+         RbdClient client = servers.Connect();
+         Vmomi.Profile.Profile profile = StandInServers.Find<Vmomi.Profile.Profile>(client, "Cluster-A profile");
+         Dictionary<string, HostProfileAnswerTemplate> templates = new Dictionary<string, HostProfileAnswerTemplate> { { profile.Guid, Template(profile) } };
+         string file = System.IO.Path.Combine(servers.CfgDir, "Answer-" + client.vCenterGuid);
+
+         FileObject.ObjectToFile(templates, file);
+         Dictionary<string, HostProfileAnswerTemplate> loaded = (Dictionary<string, HostProfileAnswerTemplate>)FileObject.FileToObject(file);
+         Assert.Equal(templates[profile.Guid].getXML(), loaded[profile.Guid].getXML());
+         Assert.Equal(profile.Guid, loaded[profile.Guid].hostProfile.Guid);
+      }
+   }
+}
