@@ -49,7 +49,8 @@ namespace AutoDeploy.Tests
          SoftwarePackage net = standard.VibList[1];
          Assert.Equal("EvteTo_bootbank_net-driver_1.2-1", net.Guid);
          Assert.Equal("Network adapter driver", net.Description);
-         Assert.Equal(SampleDepot + "!/payloads/net-driver.vib", net.SourceUrls.Single());
+         // The plug-in's tests connect a copy of the depot too, under another path.
+         Assert.EndsWith("SampleDepot.zip!/payloads/net-driver.vib", net.SourceUrls.Single());
 
          ImageProfile agent = Profile(builder, "Lab-5.0.0-agent");
          Assert.False(agent.StatelessReady);

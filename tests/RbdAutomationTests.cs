@@ -22,7 +22,7 @@ namespace AutoDeploy.Tests
          servers.Dispose();
       }
 
-      private static RbdApi.RulePattern[] Patterns(params string[] attributesAndPatterns)
+      internal static RbdApi.RulePattern[] Patterns(params string[] attributesAndPatterns)
       {
          return Enumerable.Range(0, attributesAndPatterns.Length / 2).Select(i =>
             new RbdApi.RulePattern { attribute = attributesAndPatterns[2 * i], pattern = attributesAndPatterns[2 * i + 1], type = "none" }).ToArray();
@@ -40,7 +40,7 @@ namespace AutoDeploy.Tests
       /// Host name, MAC and IPv4 address for hosts .11 to .13 of the management network, as the
       /// answer template form builds it.
       /// </summary>
-      private static HostProfileAnswerTemplate Template(Vmomi.Profile.Profile profile)
+      internal static HostProfileAnswerTemplate Template(Vmomi.Profile.Profile profile)
       {
          HostProfileAnswerTemplate template = new HostProfileAnswerTemplate(profile, "192.168.10.11", 2);
          foreach (ProfilePath path in new[] {

@@ -34,19 +34,7 @@ namespace AutoDeploy.Tests
       /// </summary>
       public ServerInfo Start(XmlElement server)
       {
-         VmomiSupport.Service service = VmomiSupport.Service.Load(server);
-         string url = "https://" + service.Name + "/sdk";
-         VmomiSupport.ServiceManager.Register(url, service);
-         if (server["autodeploy"] != null)
-            new RbdApi.RbdServer(server["autodeploy"], service);
-         ServerInfo srv = new ServerInfo
-         {
-            ServiceUrl = url,
-            ServiceInstance = new ServiceInstanceReference { ServerUuid = service.Uuid },
-            UserSession = new UserSession { SessionCookie = Guid.NewGuid().ToString(), Key = Guid.NewGuid().ToString(), UserName = server.GetAttribute("user") }
-         };
-         App.ServerList.Add(srv);
-         return srv;
+         return VpxClient.Program.StartServer(App, server);
       }
 
       /// <summary>
@@ -90,13 +78,6 @@ namespace AutoDeploy.Tests
       public void Dispose()
       {
          Directory.Delete(CfgDir, true);
-      }
-
-      private class ServiceInstanceReference : ManagedObjectReference
-      {
-         public string Id { get { return "ServiceInstance"; } }
-         public string ServerUuid { get; set; }
-         public string WsdlTypeName { get { return "ServiceInstance"; } }
       }
    }
 }

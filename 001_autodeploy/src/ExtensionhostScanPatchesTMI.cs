@@ -4,8 +4,6 @@ using System.ComponentModel;
 using EvteTo.VIClient.Plugins2;
 using System.Windows.Forms;
 using System.Drawing;
-using EvteTo.net.RBDAutomation.List;
-using EvteTo.net.RBDAutomation.Interface;
 
 namespace autodeploy
 {

@@ -47,7 +47,8 @@ namespace autodeploy
 
         public static string ReadSetting(string key, string defaultValue)
         {
-            string value = ConfigurationManager.AppSettings[key];
+            KeyValueConfigurationElement setting = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location).AppSettings.Settings[key];
+            string value = setting == null ? null : setting.Value;
             // Only a missing key yields defaultValue. An empty value is returned as is.
             if (value == null)
             {

@@ -2,7 +2,6 @@ using System;
 using EvteTo.net.RBDAutomation.Types;
 using EvteTo.net.ImageBuilder.Types;
 using Vmomi;
-using Vmomi.Network;
 using Vmomi.Host;
 using Vmomi.Profile;
 
@@ -44,6 +43,15 @@ namespace autodeploy
         public string path { get; set; }
         public pxevCenterFolderType Type { get; set; }
         
+    }
+
+    public enum pxevCenterFolderType
+    {
+        host,
+        vCenter,
+        ClusterComputeResource,
+        Folder,
+        Datacenter
     }
 
  

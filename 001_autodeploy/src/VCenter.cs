@@ -622,7 +622,7 @@ namespace autodeploy
                         HostSystem host = (HostSystem)objC.Obj;
                         Vmomi.Host.ConfigInfo mibiosOpStack = host.GetConfig();
                         Vmomi.Option.OptionValueArray mibiosOpArry = mibiosOpStack.Option;
-                        break; // i need only props check the pxe where the autodeploy is installed 
+                        AddChildHosts(new Vmomi.HostSystemArray(new HostSystem[] { host }), rdbClient);
                     }
                 }
             }

@@ -135,16 +135,7 @@ namespace autodeploy
         }
         public void callUnload()
         {
-            foreach (VCenter esxi in Globals.vCenter.Values)
-            {
-                try
-                {
-                    esxi.Disconnect();
-                }
-                catch
-                { 
-                }
-            }
+            disconnectServers();
             // Unloading is delayed ten seconds and posted to the context captured in Load so it
             // runs on the thread that loaded the plugin.
             ThreadPool.QueueUserWorkItem(delegate(object parameter)
@@ -219,6 +210,7 @@ namespace autodeploy
                 // Registered right away, while loading still runs in the background; the view
                 // reports completion through loaded.
                 AddViewExtension();
+                AddAllInventoryMenus();
             }
             catch (WebException e)
             {
@@ -234,9 +226,24 @@ namespace autodeploy
             }
         }
 
+        private void disconnectServers()
+        {
+            foreach (VCenter esxi in Globals.vCenter.Values)
+            {
+                try
+                {
+                    esxi.Disconnect();
+                }
+                catch
+                { 
+                }
+            }
+        }
+
         public void Unload()
         {
             exitProgram = true;
+            disconnectServers();
             Globals.log.Info("Clean HostPanel ");
             Globals.clean();
             VIApplication = null;
@@ -320,7 +327,7 @@ namespace autodeploy
             OnAnyCallback();
             if (!(sender.Content is System.Windows.Forms.ToolStripItem))
             {
-                sender.Content = new ExtensionHostSeparatorTMI(sender);
+                sender.Content = new ExtensionImportSeparatorTMI(sender);
                 sender.Activated -= OnMenuAboutExtensionActivated;
             }
         }

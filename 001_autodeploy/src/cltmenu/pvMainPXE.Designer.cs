@@ -5,16 +5,10 @@ using System.Threading;
 using System.Windows.Forms;
 using autodeploy;
 using autodeploy.cltmenu;
-using EvteTo.Core.Logging;
 using EvteTo.CustomControls;
-using EvteTo.VimAutomation.ImageBuilder.Businesslogic;
 using EvteTo.net.ImageBuilder;
 using EvteTo.net.RBDAutomation.Types;
-using EvteTo.net.RBDAutomation50;
-using EvteTo.Pxe.AutodeployPlugin50;
-using EvteTo.Vim;
 using VpxClientCommon.Util;
-using VpxClientCommon.Validation;
 
 namespace autodeploy.cltmenu
 {

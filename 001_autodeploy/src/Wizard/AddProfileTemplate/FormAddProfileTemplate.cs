@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VpxClientCommon.WizardFramework;
 using System.Windows.Forms;
-using EvteTo.net.RBDAutomation.List;
 using System.Drawing;
 using EvteTo.net.RBDAutomation.Types;
 using Vmomi.Profile;
@@ -12,7 +11,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
     {
         System.ComponentModel.IContainer components;
         bool edit;
-        private TocSummaryPage myTocSummaryPage = null;
+        private TocSummary myTocSummaryPage = null;
         private List<Parameters> myTocName = null;
         private TocHostNumbers myTocHostNumbers = null;
         Vmomi.Profile.Profile hostProfile;
@@ -104,7 +103,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             this.edit = (_hostProfileAnswerTemplate != null);
             this.hostProfileAnswerTemplate = _hostProfileAnswerTemplate;
             this.hostProfile = _hostProfile;
-            this.myTocSummaryPage = new TocSummaryPage(this);
+            this.myTocSummaryPage = new TocSummary(this);
             this.myTocName = new List<Parameters>();
             this.myTocHostNumbers = new TocHostNumbers(this);
             if (edit) {
@@ -156,7 +155,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     // policy.
                                     goto case "UserInputHostName_UseDefault";
                                 case "UserInputHostName_UseDefault":
-                                    var TempProfilePath = new ProfilePath(ProfilePathType.DNS_CONFIG, "network.dnsConfig",policy.Id, useDefault);
+                                    var TempProfilePath = new ProfilePath(ProfilePathType.hostname, "network.dnsConfig",policy.Id, useDefault);
                                     // In edit mode, a saved hostName is reused only when the
                                     // template has this path key and that parameter; otherwise a
                                     // new host-name value is created. The edit check comes first,
@@ -272,7 +271,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     // option is skipped there.
                                     if ((p.Key == "key-vim-profile-host-HostPortgroupProfile-ManagementNetwork") && !useDefault)
                                         break;
-                                    var TempProfilePath = new ProfilePath(ProfilePathType.MAC, p.Key, policy.Id, useDefault);
+                                    var TempProfilePath = new ProfilePath(ProfilePathType.mac, p.Key, policy.Id, useDefault);
                                     if (edit && hostProfileAnswerTemplate.profilePath.ContainsKey(TempProfilePath.getKey()) && hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters.ContainsKey("mac")) {
                                         TempProfilePath.parameters.Add("mac", hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters["mac"]);
                                     } else {
@@ -314,7 +313,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     useDefault = true;
                                     goto case "UserInputIPAddress_UseDefault";
                                 case "UserInputIPAddress_UseDefault":
-                                    var TempProfilePath = new ProfilePath(ProfilePathType.IPV4, p.Key, policy.Id, useDefault);
+                                    var TempProfilePath = new ProfilePath(ProfilePathType.ip, p.Key, policy.Id, useDefault);
                                     // Saved values are reused only when both address and
                                     // subnetmask were stored.
                                     if (edit && hostProfileAnswerTemplate.profilePath.ContainsKey(TempProfilePath.getKey()) && hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters.ContainsKey("address") && hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters.ContainsKey("subnetmask")) {
@@ -356,7 +355,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     useDefault = true;
                                     goto case "UserInputIP6Address_UseDefault";
                                 case "UserInputIP6Address_UseDefault":
-                                    var TempProfilePath = new ProfilePath(ProfilePathType.IPV6, p.Key, policy.Id, useDefault);
+                                    var TempProfilePath = new ProfilePath(ProfilePathType.ipv6, p.Key, policy.Id, useDefault);
                                     // Saved values are reused only when both address and prefixlen
                                     // were stored; otherwise both get fresh defaults.
                                     if (edit && hostProfileAnswerTemplate.profilePath.ContainsKey(TempProfilePath.getKey()) && hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters.ContainsKey("address") && hostProfileAnswerTemplate.profilePath[TempProfilePath.getKey()].parameters.ContainsKey("prefixlen")) {

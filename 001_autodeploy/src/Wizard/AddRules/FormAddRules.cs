@@ -5,10 +5,8 @@ using VpxClientCommon.WizardFramework;
 using VpxClientCommon.Util;
 using VirtualInfrastructure;
 using EvteTo.net.RBDAutomation.Types;
-using EvteTo.DeployAutomation.SoapService50;
-using Vim25Api;
 using System.Text;
-using autodeploy.Wizard.AddRules.TreeView;
+using autodeploy.Wizard.ApplyESXImage;
 using EvteTo.net.ImageBuilder.Types;
 using RbdApi;
 
@@ -135,7 +133,7 @@ namespace autodeploy.Wizard.AddRules
 
       private TocGenericRulesPage myTocGenericRulesPage;
       private TocAddVC myTocAddVC;
-      private TocSummaryPage myTocSummaryPage;
+      private TocSummary myTocSummaryPage;
       private TocHostProfilesPage myTocHostProfilesPage;
       private TocName myTocName;
       private TocImageProfiles myTocImageProfiles;
@@ -199,7 +197,7 @@ namespace autodeploy.Wizard.AddRules
          edit = _edit;
          deployRule = _deployRule;
          myTocGenericRulesPage = new TocGenericRulesPage(this, deployRule);
-         myTocSummaryPage = new TocSummaryPage(this);
+         myTocSummaryPage = new TocSummary(this);
          myTocAddVC = new TocAddVC(this, deployRule);
          myTocHostProfilesPage = new TocHostProfilesPage(this, deployRule);
          myTocName = new TocName(this, deployRule);
@@ -213,7 +211,7 @@ namespace autodeploy.Wizard.AddRules
          InitializeComponent();
          deployRule = null;
          myTocGenericRulesPage = new TocGenericRulesPage(this);
-         myTocSummaryPage = new TocSummaryPage(this);
+         myTocSummaryPage = new TocSummary(this);
          myTocAddVC = new TocAddVC(this);
          myTocHostProfilesPage = new TocHostProfilesPage(this);
          myTocName = new TocName(this);

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using VpxClientCommon.WizardFramework;
 using EvteTo.net.RBDAutomation.Types;
-using EvteTo.net.RBDAutomation.Types.RB;
-using EvteTo.Vim;
 using VpxClientCommon;
 
 namespace autodeploy.Wizard.ApplyESXImage

@@ -1,7 +1,6 @@
 using System.Text;
 using VpxClientCommon.WizardFramework;
 using EvteTo.net.RBDAutomation.Types;
-using EvteTo.net.RBDAutomation.Types.RB;
 
 namespace autodeploy.Wizard.ApplyESXImage
 {

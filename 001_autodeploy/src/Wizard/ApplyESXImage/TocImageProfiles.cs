@@ -24,6 +24,7 @@ namespace autodeploy.Wizard.ApplyESXImage
       private EvteTo.CustomControls.GridViewEx.Columns.GridViewExTextImageColumn _colGuid;
       public EvteTo.net.ImageBuilder.Types.SoftwarePackage[] softwarePackage;
       private RemoteImageProfile remoteImageProfile;
+      private DeployRule deployRule;
 
       protected override void Dispose( bool disposing )
       {
@@ -202,6 +203,17 @@ namespace autodeploy.Wizard.ApplyESXImage
          remoteImageProfile = _remoteImageProfile;
       }
 
+      public TocImageProfiles( TocWizard myBoss )
+         : this( myBoss, (RemoteImageProfile)null )
+      {
+      }
+
+      public TocImageProfiles( TocWizard myBoss, DeployRule _deployRule )
+         : this( myBoss )
+      {
+         deployRule = _deployRule;
+      }
+
       public override void OnActivate()
       {
          // The grid is filled only on the first activation, so going back and forth in the wizard
@@ -229,10 +241,9 @@ namespace autodeploy.Wizard.ApplyESXImage
             int index;
             foreach (ImageProfile profile in allImageProfiles)
             {
-               // The profile already in use is left out so it can't be picked again;
-               // remoteImageProfile must be set before the page is activated, or this line throws
-               // and the error is reported through the catch below.
-               if (profile.ProfileId != remoteImageProfile.ProfileId)
+               // The profile already in use is left out so it can't be picked again; a rule's
+               // wizard passes none, so every profile is listed.
+               if (remoteImageProfile == null || profile.ProfileId != remoteImageProfile.ProfileId)
                {
                   index = _gridImageProfiles.Rows.Add();
                   _gridImageProfiles.Rows[index].Cells["_colName"].Value = profile.Name;
@@ -251,6 +262,15 @@ namespace autodeploy.Wizard.ApplyESXImage
                   // getter can hand back the selected profile itself rather than looking it up
                   // again by id.
                   _gridImageProfiles.Rows[index].Cells["_colGuid"].Tag = profile;
+                  // An edited rule starts with its current profile selected.
+                  if (deployRule != null)
+                  {
+                     foreach (object item in deployRule.ItemList)
+                     {
+                        if (item is RemoteImageProfile && ((RemoteImageProfile)item).ProfileId == profile.ProfileId)
+                           _gridImageProfiles.Rows[index].Selected = true;
+                     }
+                  }
                }
             }
          }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using VpxClientCommon.WizardFramework;
 using autodeploy;
 using EvteTo.net.ImageBuilder.Types;
-using EvteTo.net.ImageBuilder.Core;
 
 namespace autodeploy.Wizard.cloneProfile
 {

@@ -1,0 +1,6 @@
+namespace autodeploy
+{
+   public delegate void SetNoArgsDelegate();
+
+   public delegate void RefreshMessageEventHandler();
+}

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using autodeploy;
+using autodeploy.Controls.GridView;
+using Xunit;
+
+namespace AutoDeploy.Tests
+{
+   /// <summary>
+   /// The plug-in's grid controls, filter menu and summary page helpers (issue 4).
+   /// </summary>
+   public class ControlsTests
+   {
+      [Fact]
+      public void ImageCellPadsForItsOwnImageAndElseShowsTheColumns()
+      {
+         Ui.Run(() =>
+         {
+            Bitmap own = new Bitmap(20, 16), columns = new Bitmap(16, 16);
+            GridViewEx grid = new GridViewEx();
+            grid.DefaultCellStyle.Padding = new Padding(2);
+            grid.Columns.Add(new GridViewExImageColumn { Image = columns });
+            grid.Rows.Add();
+            GridViewExImageCell cell = (GridViewExImageCell)grid.Rows[0].Cells[0];
+            Assert.Same(columns, cell.Image);
+
+            cell.Image = own;
+            Assert.Same(own, cell.Image);
+            Assert.Equal(new Padding(20, 2, 2, 2), cell.Style.Padding);
+            Assert.Same(own, ((GridViewExImageCell)cell.Clone()).Image);
+
+            cell.Image = null;
+            Assert.Same(columns, cell.Image);
+            Assert.Equal(new Padding(0), cell.Style.Padding);
+         });
+      }
+
+      [Fact]
+      public void FilterMenuTogglesFilterableColumnsAndTicksOnceAfterClicks()
+      {
+         filterMenuItem filter = null;
+         int ticks = 0;
+         Ui.Run(() =>
+         {
+            GridViewEx grid = new GridViewEx();
+            grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "_colName", HeaderText = "Name", Tag = true });
+            grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "_colStatus", HeaderText = "Status", Tag = true, Visible = false });
+            grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "_colId", HeaderText = "Id" });
+            filter = new filterMenuItem(null, grid);
+            filter.Tick += delegate { ticks++; };
+            Menu.MenuItemCollection items = filter.filterContextMenu.MenuItems;
+            Assert.Equal(new[] { "Name", "Status" }, items.Cast<MenuItem>().Select(m => m.Text));
+            Assert.Equal("Name contains :", filter.ToString());
+
+            items[1].PerformClick();
+            Assert.Equal(new Dictionary<string, bool> { { "_colName", true }, { "_colStatus", true } }, filter.getFilterMenu());
+            Assert.Equal("Name, Status contains :", filter.ToString());
+            items[0].PerformClick();
+            items[1].PerformClick();
+            Assert.Equal("No Search Filter", filter.ToString());
+         });
+         // One-shot: the timer is off once it has ticked.
+         Ui.Until(() => ticks > 0, 10);
+         Assert.Equal(1, ticks);
+         Assert.False(Ui.Run(() => filter.TimerEnabled));
+      }
+
+      [Fact]
+      public void PredefinedValuesKeepTheirOrderInACopy()
+      {
+         ExGridIPredefinedValuesList list = new ExGridIPredefinedValuesList(new[] { "a", "b" });
+         list.AddValue(3);
+         list.AddValues(new object[] { 4, "a" });
+         object[] values = list.GetValues();
+         Assert.Equal(new object[] { "a", "b", 3, 4, "a" }, values);
+         values[0] = "z";
+         Assert.Equal("a", list.GetValues()[0]);
+      }
+
+      [Fact]
+      public void SummaryIndentFitsTextToAWidth()
+      {
+         Ui.Run(() =>
+         {
+            TocSummary summary = new TocSummary();
+            Assert.Equal("   ", summary.Indent(3));
+            Assert.Equal("abcd", summary.Indent("abcdef", 4));
+            Assert.Equal("abcd", summary.Indent("abcd", 4));
+            Assert.Equal("ab  ", summary.Indent("ab", 4));
+         });
+      }
+   }
+}
