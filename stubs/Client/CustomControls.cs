@@ -238,6 +238,24 @@ namespace EvteTo.CustomControls
         public int MaxLengthInlineEditing { get; set; }
         public bool PropagateUp { get; set; }
         public bool TopLevelContextMenu { get; set; }
+
+        private TreeNode selected;
+
+        /// <summary>
+        /// Mono drops a tree's selection with its window handle (a closed modal dialog); the client's
+        /// tree keeps it, so the wizard's caller can still read the choice.
+        /// </summary>
+        public new TreeNode SelectedNode
+        {
+            get { return IsHandleCreated ? base.SelectedNode : selected; }
+            set { base.SelectedNode = value; selected = value; }
+        }
+
+        protected override void OnAfterSelect(TreeViewEventArgs e)
+        {
+            selected = e.Node;
+            base.OnAfterSelect(e);
+        }
     }
 }
 
