@@ -178,7 +178,7 @@ namespace autodeploy.Wizard.ApplyESXImage
          // before the summary builds its text.
          switch (mPageEntering.Name)
          {
-            case "TocApplyESXImageSummary":
+            case "TocSummary":
                myTocApplyESXImageSummary.remoteImageProfile = this.remoteImageProfile;
                   break;
          }

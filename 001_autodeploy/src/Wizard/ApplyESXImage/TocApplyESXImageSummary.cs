@@ -64,7 +64,7 @@ namespace autodeploy.Wizard.ApplyESXImage
          {
             sb.AppendFormat(
                "\\b" + " Previous Image profile:" + "\\b0" + "  {0}" + "\\par" + "\\par ",
-               previousRemoteImageProfile.Name);
+               previousRemoteImageProfile == null ? "None" : previousRemoteImageProfile.Name);
             sb.AppendFormat(
                "\\b" + " New Image profile:" + "\\b0" + "  {0}" + "\\par" + "\\par ",
                remoteImageProfile.Name);
