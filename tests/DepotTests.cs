@@ -1,0 +1,66 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using autodeploy.cltmenu;
+using autodeploy.Wizard.cloneProfile;
+using EvteTo.net.ImageBuilder.Types;
+using VpxClientCommon.Util;
+using Xunit;
+
+namespace AutoDeploy.Tests
+{
+   /// <summary>
+   /// The Software Depot and Image Profile tabs (issue 7: jobs 3 and 4).
+   /// </summary>
+   public class DepotTests : IClassFixture<LoadedPlugin>
+   {
+      private readonly LoadedPlugin loaded;
+
+      public DepotTests(LoadedPlugin loaded)
+      {
+         this.loaded = loaded;
+      }
+
+      [Fact]
+      public void SoftwareDepotTabListsLoadedAndFailedDepots()
+      {
+         ucSoftwareDepot view = loaded.Show<ucSoftwareDepot>("Software Depot");
+         string[][] rows = Ui.Run(() => view.Grid.Rows.Cast<DataGridViewRow>()
+            .Select(r => new[] { Path.GetFileName((string)r.Cells["_colDepot"].Value), (string)r.Cells["_colStatus"].Value }).ToArray());
+         Assert.Contains(new[] { "SampleDepot.zip", "Loaded" }, rows);
+         Assert.Contains(new[] { "unreadable.zip", "Error" }, rows);
+      }
+
+      [Fact]
+      public void CloneMakesAProfileWithTheValuesEnteredInTheWizard()
+      {
+         ucImageProfiles view = loaded.Show<ucImageProfiles>("Image Profile");
+         Ui.Answer<FormCloneImage>(form =>
+         {
+            Assert.Equal("Lab-5.0.0-agent", form.imageName);
+            form.imageName = " ";
+            form.Next();
+            Assert.Equal("Image profile name is missing", Dialogs.LastMessage);
+            Assert.IsType<TocCloneImagePage>(form.CurrentPage);
+
+            form.imageName = "Lab-agent-clone";
+            form.Vendor = "Lab";
+            form.Description = "cloned in the tab";
+            form.AcceptanceLevel = AcceptanceLevels.CommunitySupported;
+            form.ReadOnly = true;
+            form.Next();
+            form.Next();
+         });
+         Ui.Run(() =>
+         {
+            Ui.Select(view.Grid, "_colName", "Lab-5.0.0-agent");
+            view.CloneProfile();
+         });
+
+         Ui.Until(() => Ui.Row(view.Grid, "_colName", "Lab-agent-clone") != null);
+         string[] clone = Ui.Run(() => Ui.Row(view.Grid, "_colName", "Lab-agent-clone").Cells.Cast<DataGridViewCell>().Skip(1).Select(c => (string)c.Value).ToArray());
+         Assert.Equal(new[] { "Lab", "cloned in the tab" }, clone.Take(2));
+         Assert.Equal(new[] { "CommunitySupported", "Yes" }, clone.Skip(3));
+      }
+   }
+}
