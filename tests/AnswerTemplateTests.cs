@@ -124,6 +124,32 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
+      public void DefaultOnAnOptionalIpV6PageLeavesNoParameterOnItsPath()
+      {
+         using (LoadedPlugin loaded = new LoadedPlugin())
+         {
+            ucHostProfileAnswer view = loaded.Show<ucHostProfileAnswer>("Answer Template");
+            Ui.Answer<FormAddProfileTemplate>(form =>
+            {
+               ((TocHostNumbers)form.CurrentPage).startingIp = "192.168.10.11";
+               form.Next();
+               Assert.IsType<TocIpV6Parameter>(form.CurrentPage);
+               Ui.Field<CheckBox>(form.CurrentPage, "_chkDefault").Checked = true;
+               form.Next();
+            });
+            Ui.Run(() =>
+            {
+               Ui.Select(view.Grid, "_colName", "IPv6 profile");
+               Ui.Press(view, "_btnEdit");
+            });
+            HostProfileAnswerTemplate saved = LoadedPlugin.VCenters.Values.Single().hostProfileAnswerTemplates.Values.Single();
+            Assert.Empty(saved.profilePath);
+            Assert.DoesNotContain("address", saved.getXML());
+            Assert.DoesNotContain("prefixlen", saved.getXML());
+         }
+      }
+
+      [Fact]
       public void InvalidInputKeepsTheWizardOnItsPage()
       {
          using (StandInServers servers = new StandInServers())

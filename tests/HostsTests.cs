@@ -144,7 +144,6 @@ namespace AutoDeploy.Tests
             XmlElement server = (XmlElement)servers.Description.DocumentElement["server"].CloneNode(true);
             server.SetAttribute("name", "vc02.lab.local");
             server.SetAttribute("uuid", Guid.NewGuid().ToString());
-            ((XmlElement)server.SelectSingleNode("hostprofile[@name='IPv6 profile']//policy[@id='Ip6AddressPolicy']")).SetAttribute("option", "FixedDhcp6Option");
             XmlElement association = (XmlElement)server.AppendChild(server.OwnerDocument.CreateElement("association"));
             association.SetAttribute("profile", "IPv6 profile");
             association.SetAttribute("entity", "esx03.lab.local");

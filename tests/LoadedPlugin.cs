@@ -120,6 +120,14 @@ namespace AutoDeploy.Tests
          return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[column].Value)).ToArray();
       }
 
+      /// <summary>
+      /// Clicks a view's button found by its Name, as the user does.
+      /// </summary>
+      public static void Press(Control view, string name)
+      {
+         ((Button)view.Controls.Find(name, true).Single()).PerformClick();
+      }
+
       public static void Select(DataGridView grid, string column, params string[] values)
       {
          grid.ClearSelection();

@@ -272,7 +272,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             if (!this.profilePath.mandatory && _chkDefault.Checked)
             {
                 this.profilePath.parameters.Remove("address");
-                this.profilePath.parameters.Remove("subnetmask");
+                this.profilePath.parameters.Remove("prefixlen");
                 return PageValidationResult.Accepted;
             }
 
