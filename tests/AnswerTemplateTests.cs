@@ -68,13 +68,13 @@ namespace AutoDeploy.Tests
             Ui.Run(() =>
             {
                Ui.Select(view.Grid, "_colName", "Cluster-A profile");
-               view.EditTemplate();
+               Ui.Press(view, "_btnEdit");
             });
             Ui.Until(() => Cells(view, "Cluster-A profile")[2] != "");
             Assert.Equal(new[] { "192.168.10.11", "2" }, Cells(view, "Cluster-A profile").Skip(2));
 
             Ui.Answer<FormMessage>(form => xml = form.message);
-            Ui.Run(view.ViewXml);
+            Ui.Run(() => Ui.Press(view, "_btnXml"));
             Assert.Contains("<key>hostName</key>" + Environment.NewLine + "<value xsi:type=\"xsd:string\">esx1</value>", xml);
          }
          using (LoadedPlugin again = new LoadedPlugin(new StandInServers(), home))
@@ -102,6 +102,7 @@ namespace AutoDeploy.Tests
                }
             });
             HostProfileAnswerTemplate made = run(null, Fill);
+            Assert.Equal(new[] { -1, -1 }, new[] { made.getHostIndex("192.168.10.14"), made.getHostIndex("192.168.10.10") });
 
             // Its keys are those of the input the profile asks for.
             Vmomi.Profile.Host.AnswerFile answer = made.getAnswerFile("192.168.10.12", profile.Execute(esx02, null).RequireInput);

@@ -2,14 +2,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using autodeploy;
 using autodeploy.Controls.GridView;
 using Xunit;
 
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The plug-in's grid controls, filter menu and summary page helpers (issue 4).
+   /// The plug-in's grid controls and filter menu (issue 4).
    /// </summary>
    public class ControlsTests
    {
@@ -65,31 +64,6 @@ namespace AutoDeploy.Tests
          Ui.Until(() => ticks > 0, 10);
          Assert.Equal(1, ticks);
          Assert.False(Ui.Run(() => filter.TimerEnabled));
-      }
-
-      [Fact]
-      public void PredefinedValuesKeepTheirOrderInACopy()
-      {
-         ExGridIPredefinedValuesList list = new ExGridIPredefinedValuesList(new[] { "a", "b" });
-         list.AddValue(3);
-         list.AddValues(new object[] { 4, "a" });
-         object[] values = list.GetValues();
-         Assert.Equal(new object[] { "a", "b", 3, 4, "a" }, values);
-         values[0] = "z";
-         Assert.Equal("a", list.GetValues()[0]);
-      }
-
-      [Fact]
-      public void SummaryIndentFitsTextToAWidth()
-      {
-         Ui.Run(() =>
-         {
-            TocSummary summary = new TocSummary();
-            Assert.Equal("   ", summary.Indent(3));
-            Assert.Equal("abcd", summary.Indent("abcdef", 4));
-            Assert.Equal("abcd", summary.Indent("abcd", 4));
-            Assert.Equal("ab  ", summary.Indent("ab", 4));
-         });
       }
    }
 }

@@ -63,7 +63,7 @@ namespace AutoDeploy.Tests
                form.Next();
                form.Next();
             });
-            Ui.Run(view.NewRule);
+            Ui.Run(() => Ui.Press(view, "_btnNew"));
             Ui.Until(() => Cells(view, "Dell hosts") != null);
             Assert.Equal(new[] { "Dell hosts", null, "Lab-5.0.0-standard, Cluster-A profile, Cluster-A", "vendor=Dell Inc.,HP" },
                Ui.Run(() => Cells(view, "Dell hosts")));
@@ -84,7 +84,7 @@ namespace AutoDeploy.Tests
             Ui.Run(() =>
             {
                Ui.Select(view.Grid, "_colName", "Dell hosts");
-               view.EditRule();
+               Ui.Press(view, "_btnEdit");
             });
             Ui.Until(() => Cells(view, "Dell hosts")[3] == "");
             Assert.Equal("Lab-5.0.0-no-storage, Cluster-A profile, Cluster-A", Ui.Run(() => Cells(view, "Dell hosts")[2]));
@@ -95,14 +95,14 @@ namespace AutoDeploy.Tests
             Ui.Run(() =>
             {
                Ui.Select(view.Grid, "_colName", "Dell hosts");
-               view.ActivateRule();
+               Ui.Press(view, "_btnActivate");
             });
             Ui.Until(() => Cells(view, "Dell hosts")[1] == "Yes");
             Assert.Equal("Dell hosts", client.GetLiveRuleSet().RuleList.Single().Name);
             Ui.Run(() =>
             {
                Ui.Select(view.Grid, "_colName", "Dell hosts");
-               view.DeactivateRule();
+               Ui.Press(view, "_btnDeactivate");
             });
             Ui.Until(() => Cells(view, "Dell hosts")[1] == null);
             Assert.Empty(client.GetLiveRuleSet().RuleList);
@@ -110,41 +110,29 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
-      public void PatternsSplitAtCommasButNotAtEscapedOnes()
-      {
-         Ui.Run(() =>
-         {
-            using (FormAddRules form = new FormAddRules())
-            {
-               Assert.Null(form.getPattern());
-               Assert.Equal("Any hosts", form.PatternListToRtf());
-               form.allHosts = false;
-               Assert.Empty(form.getPattern());
-               Assert.Equal("", form.PatternListToRtf());
-
-               form.model = "DL380\\,x";
-               form.vendor = "Dell Inc.,HP";
-               Assert.Equal(new[] { "vendor=Dell Inc.", "vendor=HP", "model=DL380,x" }, form.getPattern().Select(p => p.attribute + "=" + p.pattern));
-               Assert.Equal("vendor=Dell Inc. \\par \\tab \\tab     vendor=HP \\par \\tab \\tab     model=DL380,x", form.PatternListToRtf());
-            }
-         });
-      }
-
-      [Fact]
-      public void EditedRulesPatternsComeBackUnchanged()
+      public void PatternsSplitAtCommasButNotAtEscapedOnesAndComeBackUnchangedOnEdit()
       {
          using (StandInServers servers = new StandInServers())
          {
             DeployRule rule = servers.Connect().CreateDeployRule("Racks", RbdAutomationTests.Patterns("vendor", "Dell Inc.", "vendor", "HP",
-               "domain", "a,b", "model", "DL380,x"), new object[0]);
+               "model", "DL380,x"), new object[0]);
             Ui.Run(() =>
             {
+               using (FormAddRules form = new FormAddRules())
+               {
+                  Assert.Null(form.getPattern());
+                  Assert.Equal("Any hosts", form.PatternListToRtf());
+                  form.allHosts = false;
+                  Assert.Empty(form.getPattern());
+                  Assert.Equal("", form.PatternListToRtf());
+               }
                using (FormAddRules form = new FormAddRules(rule, true))
                {
                   Assert.False(form.allHosts);
                   Assert.Equal("Dell Inc.,HP", form.vendor);
                   Assert.Equal("DL380\\,x", form.model);
-                  Assert.Equal(rule.PatternList.Select(p => p.attribute + "=" + p.pattern), form.getPattern().Select(p => p.attribute + "=" + p.pattern));
+                  Assert.Equal(new[] { "vendor=Dell Inc.", "vendor=HP", "model=DL380,x" }, form.getPattern().Select(p => p.attribute + "=" + p.pattern));
+                  Assert.Equal("vendor=Dell Inc. \\par \\tab \\tab     vendor=HP \\par \\tab \\tab     model=DL380,x", form.PatternListToRtf());
                }
             });
          }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using autodeploy.cltmenu;
 using autodeploy.Wizard.cloneProfile;
+using EvteTo.net.ImageBuilder;
 using EvteTo.net.ImageBuilder.Types;
 using VpxClientCommon.Util;
 using Xunit;
@@ -26,9 +27,12 @@ namespace AutoDeploy.Tests
       {
          ucSoftwareDepot view = loaded.Show<ucSoftwareDepot>("Software Depot");
          string[][] rows = Ui.Run(() => view.Grid.Rows.Cast<DataGridViewRow>()
-            .Select(r => new[] { Path.GetFileName((string)r.Cells["_colDepot"].Value), (string)r.Cells["_colStatus"].Value }).ToArray());
-         Assert.Contains(new[] { "SampleDepot.zip", "Loaded" }, rows);
-         Assert.Contains(new[] { "unreadable.zip", "Error" }, rows);
+            .Select(r => new[] { (string)r.Cells["_colDepot"].Value, (string)r.Cells["_colStatus"].Value }).ToArray());
+         Assert.Contains(new[] { "SampleDepot.zip", "Loaded" }, rows.Select(r => new[] { Path.GetFileName(r[0]), r[1] }));
+         Assert.Contains(new[] { "unreadable.zip", "Error" }, rows.Select(r => new[] { Path.GetFileName(r[0]), r[1] }));
+         // The network depots of urlDepot.dat.
+         Assert.Contains(new[] { LoadedPlugin.NetworkDepots[0], "Loaded" }, rows);
+         Assert.Contains(new[] { LoadedPlugin.NetworkDepots[1], "Error" }, rows);
       }
 
       [Fact]
@@ -54,13 +58,17 @@ namespace AutoDeploy.Tests
          Ui.Run(() =>
          {
             Ui.Select(view.Grid, "_colName", "Lab-5.0.0-agent");
-            view.CloneProfile();
+            Ui.Press(view, "_btnClone");
          });
 
          Ui.Until(() => Ui.Row(view.Grid, "_colName", "Lab-agent-clone") != null);
          string[] clone = Ui.Run(() => Ui.Row(view.Grid, "_colName", "Lab-agent-clone").Cells.Cast<DataGridViewCell>().Skip(1).Select(c => (string)c.Value).ToArray());
          Assert.Equal(new[] { "Lab", "cloned in the tab" }, clone.Take(2));
          Assert.Equal(new[] { "CommunitySupported", "Yes" }, clone.Skip(3));
+         // The clone has the source's packages.
+         ImageBuilder images = (ImageBuilder)LoadedPlugin.Global("imageBuilder");
+         Assert.Equal(images.GetProfiles().First(p => p.Name == "Lab-5.0.0-agent").VibList.Select(v => v.Guid),
+            images.GetProfiles().First(p => p.Name == "Lab-agent-clone").VibList.Select(v => v.Guid));
       }
    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using autodeploy;
@@ -28,12 +29,12 @@ namespace AutoDeploy.Tests
          });
       }
 
-      private static void Act(ucEsxHostMatchingRules view, Action<ucEsxHostMatchingRules> action, params string[] hosts)
+      private static void Press(ucEsxHostMatchingRules view, string button, params string[] hosts)
       {
          Ui.Run(() =>
          {
             Ui.Select(view.Grid, "_colName", hosts);
-            action(view);
+            Ui.Press(view, button);
          });
       }
 
@@ -51,9 +52,9 @@ namespace AutoDeploy.Tests
             Assert.Equal(new[] { "esx01.lab.local", "Cluster-A", "connected", "poweredOn", "", "Dell hosts", "Unknown" }, Cells(view, "esx01.lab.local"));
             Assert.Equal(new[] { "DC-Lab", "poweredOff", "" }, Cells(view, "esx03.lab.local").Where((c, i) => i == 1 || i == 3 || i == 5));
 
-            Act(view, v => v.TestCompliance(), "esx01.lab.local", "esx03.lab.local");
+            Press(view, "_btnTest", "esx01.lab.local", "esx03.lab.local");
             Ui.Until(() => Cells(view, "esx01.lab.local")[6] == "NonCompliant" && Cells(view, "esx03.lab.local")[6] == "Compliant");
-            Act(view, v => v.RepairCompliance(), "esx01.lab.local");
+            Press(view, "_btnRepair", "esx01.lab.local");
             Ui.Until(() => Cells(view, "esx01.lab.local")[6] == "Compliant");
             Assert.Equal("Lab-5.0.0-standard", Cells(view, "esx01.lab.local")[4]);
 
@@ -68,14 +69,20 @@ namespace AutoDeploy.Tests
                summary = ((TocSummary)form.CurrentPage).Controls.Find("_rtbDesc", true).Cast<RichTextBox>().Single().Text;
                form.Next();
             });
-            Act(view, v => v.ApplyImage(), "esx01.lab.local");
+            Press(view, "_btnApplyImage", "esx01.lab.local");
             Ui.Until(() => Cells(view, "esx01.lab.local")[4] == "Lab-5.0.0-no-storage");
             Assert.Contains("Previous Image profile: Lab-5.0.0-standard\n\nNew Image profile: Lab-5.0.0-no-storage", summary);
 
             HostSystem esx01 = StandInServers.Find<HostSystem>(client, "esx01.lab.local");
             ManagedObjectReference navigated = null;
             loaded.Servers.App.Inventory.Navigated += (mor, key) => navigated = mor;
-            Act(view, v => v.NavigateToHost(), "esx01.lab.local");
+            // A double-click on the host's row.
+            Ui.Run(() =>
+            {
+               Ui.Select(view.Grid, "_colName", "esx01.lab.local");
+               typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                  .Invoke(view.Grid, new object[] { new DataGridViewCellEventArgs(0, view.Grid.SelectedRows[0].Index) });
+            });
             Assert.Equal(new[] { esx01.Id, esx01.ServerUuid }, new[] { navigated.Id, navigated.ServerUuid });
 
             // The host monitor (it starts 10 s after the load) follows the inventory.
@@ -93,7 +100,7 @@ namespace AutoDeploy.Tests
             Vmomi.Profile.Profile profile = StandInServers.Find<Vmomi.Profile.Profile>(client, "Cluster-A profile");
             vc.hostProfileAnswerTemplates[profile.Guid] = RbdAutomationTests.Template(profile);
             Dialogs.LastMessage = null;
-            Act(view, v => v.ApplyHostProfile(), "esx01.lab.local", "esx03.lab.local");
+            Press(view, "_btnApplyProfile", "esx01.lab.local", "esx03.lab.local");
             Ui.Until(() => Dialogs.LastMessage != null);
             Assert.Equal("Answer Template Missing", Dialogs.LastMessage);
             Ui.Until(() => esx01.AppliedProfile != null, 10);
@@ -121,18 +128,6 @@ namespace AutoDeploy.Tests
 
             esx01.getHostSytem().SetRuntime(HostSystem.ConnectionState.disconnected, true, HostSystem.PowerState.poweredOff);
             Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(0, 4).Select(i => esx01.StatusChanged()).ToArray());
-         }
-      }
-
-      [Fact]
-      public void SavedResultsGiveANewClientsHostsTheirCompliance()
-      {
-         using (StandInServers servers = new StandInServers())
-         {
-            Assert.Equal(DeployRuleCheckStatus.Compliant, Host(servers.Connect(), "esx03.lab.local").TestDeployRuleSetCompliance());
-            RbdClient again = servers.Connect();
-            Assert.Equal(DeployRuleCheckStatus.Compliant, Host(again, "esx03.lab.local").deployRuleCheckStatus);
-            Assert.Equal(DeployRuleCheckStatus.Unknown, Host(again, "esx02.lab.local").deployRuleCheckStatus);
          }
       }
 

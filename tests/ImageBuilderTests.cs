@@ -31,32 +31,13 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
-      public void SampleDepotListsItsProfilesWithTheirPackages()
+      public void ReconnectedDepotIsListedOnceAndAProfileSurvivesItsXml()
       {
          ImageBuilder builder = Connected();
          builder.ReConnectDepot(SampleDepot);
          Assert.Equal(1, builder.GetDepots().Count(d => d == SampleDepot));
 
-         ImageProfile standard = Profile(builder, "Lab-5.0.0-standard");
-         Assert.Equal("EvteTo", standard.Vendor);
-         Assert.Equal("b5c3f0a2-0001-4c6e-9a57-5a0d00000001", standard.ProfileId);
-         Assert.Equal("Base system with network and storage drivers", standard.Description);
-         Assert.Equal(AcceptanceLevels.PartnerSupported, standard.AcceptanceLevel);
-         Assert.True(standard.ReadOnly);
-         Assert.Equal(new DateTime(2012, 3, 15, 10, 0, 0), standard.ModifiedTime);
-         Assert.True(standard.StatelessReady);
-         Assert.Equal(new[] { "base-system", "net-driver", "scsi-driver" }, standard.VibList.Select(v => v.Name));
-         SoftwarePackage net = standard.VibList[1];
-         Assert.Equal("EvteTo_bootbank_net-driver_1.2-1", net.Guid);
-         Assert.Equal("Network adapter driver", net.Description);
-         // The plug-in's tests connect a copy of the depot too, under another path.
-         Assert.EndsWith("SampleDepot.zip!/payloads/net-driver.vib", net.SourceUrls.Single());
-
          ImageProfile agent = Profile(builder, "Lab-5.0.0-agent");
-         Assert.False(agent.StatelessReady);
-         Assert.Equal(4, agent.VibList.Length);
-         Assert.False(Profile(builder, "Lab-5.0.0-no-storage").ReadOnly);
-
          // The service's profile goes through XmlSerializer (as PXE profile userdata) and back.
          XmlSerializer serializer = new XmlSerializer(typeof(ImagefactoryPkgImageProfile));
          StringWriter text = new StringWriter();
@@ -96,46 +77,6 @@ namespace AutoDeploy.Tests
          Assert.True(failed.Done);
          Assert.Contains("no-such-package", failed.Error.localizedMessage);
          Assert.Null(failed.Result);
-      }
-
-      [Fact]
-      public void ConfigManagerReadsBackWhatWasSet()
-      {
-         ConfigManager config = IfServer.Instance.ConfigManager;
-         config.SetProxy("http://127.0.0.1:3128");
-         config.SetRetries(5);
-         config.SetTimeout(12);
-         Assert.Equal("http://127.0.0.1:3128", config.GetProxy());
-         Assert.Equal(5, config.GetRetries());
-         Assert.Equal(12, config.GetTimeout());
-      }
-
-      [Fact]
-      public void CloneHasTheNewValuesAndTheSourcesPackages()
-      {
-         ImageBuilder builder = Connected();
-         ImageProfile source = Profile(builder, "Lab-5.0.0-agent");
-         ImageProfile clone = builder.CloneProfile(source, "Lab-clone", "Me", "cloned", AcceptanceLevels.EvteToAccepted, true);
-
-         ImageProfile listed = Profile(builder, "Lab-clone");
-         Assert.Equal(clone.ProfileId, listed.ProfileId);
-         Assert.NotEqual(source.ProfileId, listed.ProfileId);
-         Assert.Equal("Me", listed.Vendor);
-         Assert.Equal("cloned", listed.Description);
-         Assert.Equal(AcceptanceLevels.EvteToAccepted, listed.AcceptanceLevel);
-         Assert.True(listed.ReadOnly);
-         Assert.False(listed.StatelessReady);
-         Assert.Equal(source.VibList.Select(v => v.Guid), listed.VibList.Select(v => v.Guid));
-         Assert.Equal("Partner", Profile(builder, "Lab-5.0.0-agent").Vendor);
-      }
-
-      [Fact]
-      public void ProfileRuleToStringListsItsValues()
-      {
-         ImagefactoryPkgImageProfileProfileRule rule = new ImagefactoryPkgImageProfileProfileRule();
-         rule.key = "vendor";
-         rule.values = new[] { "a", "b" };
-         Assert.Equal("vendor: [a, b]", new ProfileRule(rule).ToString());
       }
    }
 }

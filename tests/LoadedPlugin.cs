@@ -139,13 +139,18 @@ namespace AutoDeploy.Tests
    /// <summary>
    /// The plug-in loaded as the example host loads it, for the stand-in servers, with its view
    /// docked in a shown window. Each load gets its own settings folder (XDG_CONFIG_HOME) with the
-   /// sample depot and an unreadable file in its depot folder, unless a folder is handed in; the
-   /// folders stay until the process ends, since the depots of the first load stay connected.
+   /// sample depot and an unreadable file in its depot folder and NetworkDepots in urlDepot.dat,
+   /// unless a folder is handed in; the folders stay until the process ends, since the depots of
+   /// the first load stay connected.
    /// Dispose unloads the plug-in.
    /// </summary>
    public sealed class LoadedPlugin : IDisposable
    {
       private static readonly string Root = Path.Combine(Path.GetTempPath(), "autodeploy-plugin-" + Guid.NewGuid());
+      /// <summary>
+      /// A URL of the sample depot and one of a missing file.
+      /// </summary>
+      public static readonly string[] NetworkDepots = { new Uri(ImageBuilderTests.SampleDepot).AbsoluteUri, new Uri(Path.Combine(Root, "missing.zip")).AbsoluteUri };
       public readonly StandInServers Servers;
       public readonly string ConfigHome;
       public readonly autoDeployPlugin Plugin = new autoDeployPlugin();
@@ -164,6 +169,7 @@ namespace AutoDeploy.Tests
          Directory.CreateDirectory(depots);
          File.Copy(ImageBuilderTests.SampleDepot, Path.Combine(depots, "SampleDepot.zip"));
          File.WriteAllText(Path.Combine(depots, "unreadable.zip"), "not a depot");
+         File.WriteAllLines(Path.Combine(home, "EvteTo", "AutoDeployGui", "urlDepot.dat"), NetworkDepots);
          return home;
       }
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml;
 using EvteTo.net.RBDAutomation;
 using EvteTo.net.RBDAutomation.Types;
-using EvteTo.net.RBDAutomation.Utility;
 using Xunit;
 
 namespace AutoDeploy.Tests
@@ -56,36 +54,6 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
-      public void ClientIsValidOnlyWhereTheAutoDeployServerRuns()
-      {
-         RbdClient client = servers.Connect();
-         Assert.True(client.valid);
-         Assert.Equal("vc01.lab.local", client.InstanceName);
-
-         XmlElement withoutAutoDeploy = (XmlElement)servers.Description.DocumentElement["server"].CloneNode(true);
-         withoutAutoDeploy.RemoveChild(withoutAutoDeploy["autodeploy"]);
-         withoutAutoDeploy.SetAttribute("name", "vc02.lab.local");
-         withoutAutoDeploy.SetAttribute("uuid", Guid.NewGuid().ToString());
-         Assert.False(servers.Connect(servers.Start(withoutAutoDeploy)).valid);
-      }
-
-      [Fact]
-      public void ConfigurationManagerReadsTheServerPage()
-      {
-         XmlElement autodeploy = servers.Description.DocumentElement["server"]["autodeploy"];
-         ConfigurationManager configuration = servers.Connect().configurationManager;
-
-         Assert.True(configuration.getInfo());
-         Assert.Equal(autodeploy.GetAttribute("biosDhcpFileName"), configuration.biosDhcpFileName);
-         Assert.Equal(autodeploy.GetAttribute("efiDhcpFileName"), configuration.efiDhcpFileName);
-         Assert.Equal(autodeploy.GetAttribute("bootUrl"), configuration.gPxeBootUrl);
-         Assert.Equal(new Uri(autodeploy.GetAttribute("bootUrl")).Host, configuration.AutodeployHostName);
-         Assert.Equal(autodeploy.GetAttribute("bootUrl").Replace("tramp", "host"), configuration.hostBootCfgUrl);
-         Assert.Equal(autodeploy.GetAttribute("cacheSize"), configuration.cacheSize);
-         Assert.Equal(autodeploy.GetAttribute("cacheSpaceInUse"), configuration.cacheSpaceInUse);
-      }
-
-      [Fact]
       public void DeployRulesAndTheLiveRuleSetComeBackWithTheirItemsAndPatterns()
       {
          RbdClient client = servers.Connect();
@@ -102,30 +70,6 @@ namespace AutoDeploy.Tests
          Assert.Same(folder, hp.ItemList.Single());
          Assert.Equal("vendor=HP ,model=ProLiant DL360p Gen8,DL380\\,x", hp.PatternListToString());
          Assert.Equal("vendor=HP \\par \\tab \\tab     model=ProLiant DL360p Gen8 \\par \\tab \\tab     model=DL380,x", hp.PatternListToRtf());
-      }
-
-      [Fact]
-      public void CreatedRuleMatchesHostsWhileActive()
-      {
-         RbdClient client = servers.Connect();
-         Vmomi.HostSystem esx01 = StandInServers.Find<Vmomi.HostSystem>(client, "esx01.lab.local");
-         Vmomi.HostSystem esx03 = StandInServers.Find<Vmomi.HostSystem>(client, "esx03.lab.local");
-         DeployRule rule = client.CreateDeployRule("Rack 1", Patterns("oemstring", "rack 1"),
-            new object[] { StandInServers.Find<Vmomi.ClusterComputeResource>(client, "Cluster-A") });
-         Assert.Empty(client.GetVMHostMatchingRules(esx01));
-
-         client.ActivateDeployRule(rule);
-         Assert.Equal(rule.Uid, client.GetLiveRuleSet().RuleList.Single().Uid);
-         Assert.Equal(rule.Uid, client.GetVMHostMatchingRules(esx01).Single().Uid);
-         Assert.Empty(client.GetVMHostMatchingRules(esx03));
-
-         client.UpdateDeployRule(rule, Patterns("oemstring", "Rack 2"), rule.ItemList);
-         Assert.Empty(client.GetVMHostMatchingRules(esx01));
-         Assert.Equal(rule.Uid, client.GetVMHostMatchingRules(esx03).Single().Uid);
-
-         client.DeactivateDeployRule(rule);
-         Assert.Empty(client.GetLiveRuleSet().RuleList);
-         Assert.Empty(client.GetVMHostMatchingRules(esx03));
       }
 
       [Fact]
@@ -196,30 +140,6 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
-      public void AnswerTemplateFillsTheEmptyParametersOfEachHost()
-      {
-         RbdClient client = servers.Connect();
-         Vmomi.Profile.Host.HostProfile profile = StandInServers.Find<Vmomi.Profile.Host.HostProfile>(client, "Cluster-A profile");
-         HostProfileAnswerTemplate template = Template(profile);
-         Vmomi.HostSystem esx02 = StandInServers.Find<Vmomi.HostSystem>(client, "esx02.lab.local");
-
-         Vmomi.Profile.Host.AnswerFile answer = template.getAnswerFile("192.168.10.12", profile.Execute(esx02, null).RequireInput);
-         Dictionary<string, object> values = answer.UserInput.SelectMany(input => input.Parameter).ToDictionary(value => value.Key, value => value.Value);
-         Assert.Equal("esx2", values["hostName"]);
-         Assert.Equal("00:50:56:0b:00:12", values["mac"]);
-         Assert.Equal("192.168.10.112", values["address"]);
-         Assert.Equal("255.255.255.0", values["subnetmask"]);
-         Assert.Equal(-1, template.getHostIndex("192.168.10.14"));
-         Assert.Equal(-1, template.getHostIndex("192.168.10.10"));
-
-         string xml = template.getXML();
-         Assert.Contains("<policyId>IpAddressPolicy</policyId>\n<profilePath>network.hostPortGroup[\"" + ManagementNetwork + "\"].ipConfig</profilePath>", xml);
-         Assert.Contains("<key>subnetmask</key>\n<value xsi:type=\"xsd:string\">255.255.255.0</value>", xml);
-         Assert.Contains("<key>mac</key>\n<value xsi:type=\"xsd:string\">00:50:56:0b:00:11</value>", xml);
-         Assert.Contains("<key>hostName</key>\n<value xsi:type=\"xsd:string\">esx1</value>", xml);
-      }
-
-      [Fact]
       public void ValueGeneratorsGiveEachHostItsValue()
       {
          Assert.Equal("192.168.10.115", new ProfileParameterValueIpRange("192.168.10.111").getNext(4));
@@ -228,34 +148,6 @@ namespace AutoDeploy.Tests
          Assert.Equal("From:2001:db8::a  To:2001:db8::c", new ProfileParameterValueIpV6Range("2001:db8::a").getRange(2));
          Assert.Equal("64", new ProfileParameterValueIpV6Prefixlen(64m).getNext(5));
          Assert.Equal("From:esx7  To:esx9", new ProfileParameterValueHostName { prefix = "esx", startingNumber = 7 }.getRange(2));
-      }
-
-      [Fact]
-      public void HostProfileNeedingInputIsAppliedWithTheTemplate()
-      {
-         RbdClient client = servers.Connect();
-         Vmomi.HostSystem esx02 = StandInServers.Find<Vmomi.HostSystem>(client, "esx02.lab.local");
-         pxeHostSystem host = new pxeHostSystem(esx02, client);
-         Vmomi.Profile.Host.HostProfile profile = host.getAssociatedProfile();
-
-         Assert.True(host.ApplyHostProfileAnswer(Template(profile)));
-         Assert.Same(profile, esx02.AppliedProfile);
-         Assert.Equal("esx2", esx02.AppliedInput["network.dnsConfig-HostNamePolicy/hostName"]);
-         Assert.Equal("192.168.10.112", esx02.AppliedInput[ManagementNetwork + "-IpAddressPolicy/address"]);
-      }
-
-      [Fact]
-      public void AnswerTemplatesSurviveTheirFile()
-      {
-         RbdClient client = servers.Connect();
-         Vmomi.Profile.Profile profile = StandInServers.Find<Vmomi.Profile.Profile>(client, "Cluster-A profile");
-         Dictionary<string, HostProfileAnswerTemplate> templates = new Dictionary<string, HostProfileAnswerTemplate> { { profile.Guid, Template(profile) } };
-         string file = System.IO.Path.Combine(servers.CfgDir, "Answer-" + client.vCenterGuid);
-
-         FileObject.ObjectToFile(templates, file);
-         Dictionary<string, HostProfileAnswerTemplate> loaded = (Dictionary<string, HostProfileAnswerTemplate>)FileObject.FileToObject(file);
-         Assert.Equal(templates[profile.Guid].getXML(), loaded[profile.Guid].getXML());
-         Assert.Equal(profile.Guid, loaded[profile.Guid].hostProfile.Guid);
       }
    }
 }

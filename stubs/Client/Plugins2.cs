@@ -148,8 +148,6 @@ namespace EvteTo.VIClient.Plugins2
         public IList<ServerInfo> ServerList { get; private set; }
         public Inventory Inventory { get; private set; }
 
-        /// <summary>True once the plug-in has asked the host to unload it.</summary>
-        public bool UnloadRequested { get; private set; }
         public event EventHandler Unloading;
 
         public Extension NewExtension()
@@ -180,7 +178,6 @@ namespace EvteTo.VIClient.Plugins2
 
         public void Unload(IList<ServerInfo> serverList)
         {
-            UnloadRequested = true;
             var handler = Unloading;
             if (handler != null)
             {

@@ -14,10 +14,10 @@ namespace RbdApi
 {
    /// <summary>
    /// Rules, rule sets, PXE profiles, the package cache and the hosts' associations of one Auto
-   /// Deploy server. Its web endpoint on 127.0.0.1 serves rbd/extension-info and the cache, and its
+   /// Deploy server. Its web endpoint on 127.0.0.1 serves rbd/extension-info, and its
    /// address becomes the "www" server of the management server's com.evteto.rbd extension.
    /// </summary>
-   public class RbdServer : IDisposable
+   public class RbdServer
    {
       private static readonly Dictionary<string, RbdServer> servers = new Dictionary<string, RbdServer>();
 
@@ -62,18 +62,6 @@ namespace RbdApi
       /// The web endpoint's address, e.g. "http://127.0.0.1:41234/".
       /// </summary>
       public string Url { get; private set; }
-
-      public void Stop()
-      {
-         lock (servers)
-            servers.Remove(Url);
-         listener.Stop();
-      }
-
-      public void Dispose()
-      {
-         Stop();
-      }
 
       /// <summary>
       /// The running server whose endpoint address starts the given service URL.
@@ -201,24 +189,15 @@ namespace RbdApi
                   string[] request = (reader.ReadLine() ?? "").Split(' ');
                   while (!string.IsNullOrEmpty(reader.ReadLine())) { }
                   string path = request.Length > 1 ? request[1] : "";
-                  byte[] body = null;
-                  if (path.StartsWith("/rbd/extension-info"))
-                     body = Encoding.ASCII.GetBytes(info);
-                  else if (path.StartsWith("/rbd/cache/"))
-                     lock (this)
-                        cache.TryGetValue(path.Substring("/rbd/cache/".Length), out body);
+                  byte[] body = path.StartsWith("/rbd/extension-info") ? Encoding.ASCII.GetBytes(info) : null;
                   byte[] head = Encoding.ASCII.GetBytes((body == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK") +
-                     "\r\nContent-Type: " + (path.StartsWith("/rbd/cache/") ? "application/octet-stream" : "text/html") +
+                     "\r\nContent-Type: text/html" +
                      "\r\nContent-Length: " + (body ?? new byte[0]).Length + "\r\nConnection: close\r\n\r\n");
                   stream.Write(head, 0, head.Length);
                   stream.Write(body ?? new byte[0], 0, (body ?? new byte[0]).Length);
                }
             }
             catch (SocketException)
-            {
-               return;
-            }
-            catch (ObjectDisposedException)
             {
                return;
             }

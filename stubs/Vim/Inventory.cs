@@ -160,11 +160,6 @@ namespace Vmomi
         public enum State { queued, running, success, error }
         public State State_ { get; internal set; }
         public Task Task { get; internal set; }
-        public string DescriptionId { get; internal set; }
-        public VirtualInfrastructure.ManagedObject Entity { get; internal set; }
-        public int? Progress { get; internal set; }
-        public object Result { get; internal set; }
-        public LocalizedMethodFault Error { get; internal set; }
     }
 
     public class Task : VirtualInfrastructure.ManagedObject
@@ -185,12 +180,10 @@ namespace Vmomi
 
         public void SetState(TaskInfo.State state, object result, LocalizedMethodFault fault)
         {
-            info.Result = result;
-            info.Error = fault;
             info.State_ = state;
         }
 
-        public void UpdateProgress(int percentDone) { info.Progress = percentDone; }
+        public void UpdateProgress(int percentDone) { }
     }
 }
 

@@ -288,7 +288,6 @@ namespace Vmomi.Profile.Host
     {
         public HostSystem Host { get; set; }
         public string Status { get; set; }
-        public DateTime CheckedTime { get; set; }
     }
 
     public class AnswerFileStatusResultArray : VmomiArray<AnswerFileStatusResult>
@@ -335,7 +334,6 @@ namespace Vmomi.Profile.Host
                     h.AnswerFileStatus = new AnswerFileStatusResult
                     {
                         Host = h,
-                        CheckedTime = DateTime.Now,
                         Status = p.Count == 0 ? "unknown" : ((HostProfile)p[0]).Run(h, h.AppliedInput).Status_ == "success" ? "valid" : "invalid"
                     };
                 }

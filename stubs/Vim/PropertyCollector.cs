@@ -155,10 +155,7 @@ namespace Vmomi
             ChangeArray changes = new ChangeArray();
             foreach (PropertySpec ps in spec.PropSet.Where(p => p.Type.IsInstanceOfType(mo)))
                 foreach (PropertyPath path in ps.PathSet)
-                {
-                    PropertyInfo pi = mo.GetType().GetProperty(path.Value, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                    changes.Add(new Change { Name = path, Op_ = Change.Op.assign, Val = pi == null ? null : pi.GetValue(mo) });
-                }
+                    changes.Add(new Change { Name = path, Op_ = Change.Op.assign });
             return changes;
         }
     }
@@ -170,11 +167,9 @@ namespace Vmomi.Core
     {
         public PropertyPath(Type type, string path)
         {
-            Type = type;
             Value = path;
         }
 
-        public Type Type { get; private set; }
         public string Value { get; private set; }
     }
 
@@ -235,7 +230,6 @@ namespace Vmomi.Core.PropertyCollector
         public enum Op { add, remove, assign, indirectRemove }
         public PropertyPath Name { get; set; }
         public Op Op_ { get; set; }
-        public object Val { get; set; }
     }
 
     public class ChangeArray : VmomiArray<Change>

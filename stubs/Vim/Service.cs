@@ -175,10 +175,7 @@ namespace VmomiSupport
         /// </summary>
         public TaskInfo CreateTask(VirtualInfrastructure.ManagedObject entity, string descriptionId)
         {
-            TaskInfo info = Add(new Task(), null).GetInfo();
-            info.Entity = entity;
-            info.DescriptionId = descriptionId;
-            return info;
+            return Add(new Task(), null).GetInfo();
         }
 
         internal T Add<T>(T mo, string id) where T : VirtualInfrastructure.ManagedObject
