@@ -28,8 +28,9 @@ namespace AutoDeploy.Tests
          ucSoftwareDepot view = loaded.Show<ucSoftwareDepot>("Software Depot");
          string[][] rows = Ui.Run(() => view.Grid.Rows.Cast<DataGridViewRow>()
             .Select(r => new[] { (string)r.Cells["_colDepot"].Value, (string)r.Cells["_colStatus"].Value }).ToArray());
-         Assert.Contains(new[] { "SampleDepot.zip", "Loaded" }, rows.Select(r => new[] { Path.GetFileName(r[0]), r[1] }));
-         Assert.Contains(new[] { "unreadable.zip", "Error" }, rows.Select(r => new[] { Path.GetFileName(r[0]), r[1] }));
+         string[][] files = rows.Select(r => new[] { Path.GetFileName(r[0]), r[1] }).ToArray();
+         Assert.Contains(new[] { "SampleDepot.zip", "Loaded" }, files);
+         Assert.Contains(new[] { "unreadable.zip", "Error" }, files);
          // The network depots of urlDepot.dat.
          Assert.Contains(new[] { LoadedPlugin.NetworkDepots[0], "Loaded" }, rows);
          Assert.Contains(new[] { LoadedPlugin.NetworkDepots[1], "Error" }, rows);

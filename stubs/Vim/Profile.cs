@@ -365,9 +365,9 @@ namespace Vmomi.Profile.Host
                 work();
                 task.SetState(TaskInfo.State.success);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                task.SetState(TaskInfo.State.error, null, new LocalizedMethodFault { LocalizedMessage = ex.Message });
+                task.SetState(TaskInfo.State.error);
             }
             return task;
         }

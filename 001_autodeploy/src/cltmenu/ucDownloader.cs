@@ -20,11 +20,6 @@ namespace autodeploy.cltmenu
       RbdClient.UploadMessage += OnUploadMessage;
     }
 
-    public ListBox.ObjectCollection Messages
-    {
-      get { return _lstMessages.Items; }
-    }
-
     private void OnUploadMessage(string message)
     {
       if (InvokeRequired)
