@@ -134,8 +134,14 @@ namespace AutoDeploy.Tests
             {
                ((TocHostNumbers)form.CurrentPage).startingIp = "192.168.10.11";
                form.Next();
-               Assert.IsType<TocIpV6Parameter>(form.CurrentPage);
-               Ui.Field<CheckBox>(form.CurrentPage, "_chkDefault").Checked = true;
+               Control page = form.CurrentPage;
+               Assert.IsType<TocIpV6Parameter>(page);
+               // An IPv4 address is no IPv6 starting address.
+               Ui.Field<CheckBox>(page, "_chkDefault").Checked = false;
+               Type(page, "_ipStartingAddress", "10.0.0.5");
+               form.Next();
+               Assert.Equal(DialogResult.None, form.DialogResult);
+               Ui.Field<CheckBox>(page, "_chkDefault").Checked = true;
                form.Next();
             });
             Ui.Run(() =>

@@ -33,6 +33,24 @@ namespace AutoDeploy.Tests
             cell.Image = null;
             Assert.Same(columns, cell.Image);
             Assert.Equal(new Padding(0), cell.Style.Padding);
+
+            // An image on the right, in a column after the first, ends at the cell's right edge.
+            Bitmap red = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(red))
+               g.Clear(Color.Red);
+            grid.Columns.Insert(0, new DataGridViewTextBoxColumn { Width = 120 });
+            ((GridViewExImageColumn)grid.Columns[1]).CellImagePosition = EvteTo.CustomControls.GridViewEx.Painters.PaintPosition.RIGHT;
+            grid.Size = new Size(400, 100);
+            grid.Rows.Add();
+            GridViewExImageCell right = (GridViewExImageCell)grid.Rows[1].Cells[1];
+            right.Image = red;
+            right.Value = "x";
+            Rectangle bounds = grid.GetCellDisplayRectangle(1, 1, false);
+            using (Bitmap shot = new Bitmap(grid.Width, grid.Height))
+            {
+               grid.DrawToBitmap(shot, new Rectangle(Point.Empty, grid.Size));
+               Assert.Equal(Color.Red.ToArgb(), shot.GetPixel(bounds.Right - 8, bounds.Top + 8).ToArgb());
+            }
          });
       }
 

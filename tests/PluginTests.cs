@@ -116,7 +116,9 @@ namespace AutoDeploy.Tests
          XmlElement withoutAutoDeploy = (XmlElement)servers.Description.DocumentElement["server"].CloneNode(true);
          withoutAutoDeploy.RemoveChild(withoutAutoDeploy["autodeploy"]);
          servers.App.ServerList.Clear();
-         servers.Start(withoutAutoDeploy);
+         ServerInfo listed = servers.Start(withoutAutoDeploy);
+         // A listed server that cannot be reached is left out.
+         servers.App.ServerList.Add(new ServerInfo { ServiceUrl = "https://vc09.lab.local/sdk", ServiceInstance = listed.ServiceInstance, UserSession = listed.UserSession });
          using (LoadedPlugin loaded = new LoadedPlugin(servers, LoadedPlugin.NewConfigHome()))
          {
             Assert.Equal(new[] { "Software Depot", "Image Profile", "Auto Deploy Server" },

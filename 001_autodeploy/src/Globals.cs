@@ -78,6 +78,11 @@ namespace autodeploy {
                                     {
                                         depotErrorList.Add(line);
                                     }
+                                    catch (Exception e)
+                                    {
+                                        LogException(e);
+                                        depotErrorList.Add(line);
+                                    }
                                    
                                 }
                             }

@@ -307,11 +307,11 @@ namespace autodeploy
                                                                     }
                                                                     foreach (Vmomi.Option.OptionValue optValue in hostConfigInfo.Option)
                                                                     {
-                                                                        // Here the option only has to be present; its value
-                                                                        // is not checked. AddChildHosts(HostSystemArray)
-                                                                        // also requires the value 1.
+                                                                        // The host is added only when the option is 1, as in
+                                                                        // AddChildHosts(HostSystemArray).
                                                                         if (optValue.Key == "UserVars.PXEBootEnabled")
                                                                         {
+                                                                            if (Convert.ToInt16(optValue.Value) == 1)
                                                                             {
                                                                                 pxeHostSystem newHost = new pxeHostSystem(host, rdbClient);
                                                                                 lock (lockedHostList)
@@ -352,14 +352,18 @@ namespace autodeploy
                                             // Removing from the list inside foreach is only
                                             // allowed because the loop breaks right after Remove.
                                             // Another iteration would throw on the modified list.
-                                            foreach (pxeHostSystem delHost in hosts)
+                                            // The lock keeps pool threads adding entering hosts out.
+                                            lock (lockedHostList)
                                             {
-                                                if (delHost.WsdlTypeName == host.WsdlTypeName && delHost.Suid == host.Suid)
+                                                foreach (pxeHostSystem delHost in hosts)
                                                 {
-                                                    Globals.log.InfoFormat("vCenter {0} : Host {1} removed by property collector", InstanceName, delHost.Suid);
-                                                    hosts.Remove(delHost);
-                                                    this.pvMain.removeHost(delHost);
-                                                    break;
+                                                    if (delHost.WsdlTypeName == host.WsdlTypeName && delHost.Suid == host.Suid)
+                                                    {
+                                                        Globals.log.InfoFormat("vCenter {0} : Host {1} removed by property collector", InstanceName, delHost.Suid);
+                                                        hosts.Remove(delHost);
+                                                        this.pvMain.removeHost(delHost);
+                                                        break;
+                                                    }
                                                 }
                                             }
                                         }
@@ -408,7 +412,8 @@ namespace autodeploy
         {
             get
             {
-                return rdbClient.InstanceName;
+                // Null when the Auto Deploy client could not be obtained.
+                return rdbClient == null ? null : rdbClient.InstanceName;
             }
         }
         public string GUID

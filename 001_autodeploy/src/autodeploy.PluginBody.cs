@@ -66,23 +66,36 @@ namespace autodeploy
                         // The loop index is passed as state rather than captured, so each worker
                         // keeps its own value.
                         int index = (int)s;
-                        VCenter esxi = new VCenter(index, VIApplication, VIApplication.ServerList[index], mainPvView);
-                        if (esxi.valid)
+                        try
                         {
-                            esxi.getHostsData();
-                            esxi.startVCenterPropMonitor();
+                            VCenter esxi = new VCenter(index, VIApplication, VIApplication.ServerList[index], mainPvView);
+                            if (esxi.valid)
+                            {
+                                esxi.getHostsData();
+                                esxi.startVCenterPropMonitor();
+                            }
+                            lock (m_locker)
+                            {
+                                Globals.vCenter.Add(esxi.GUID, esxi);
+                            }
                         }
-                        lock (m_locker)
+                        catch (Exception exc)
                         {
-                            Globals.vCenter.Add(esxi.GUID, esxi);
+                            // A server that cannot be connected or added is logged and left out.
+                            Globals.LogException(exc);
                         }
-                        // Signals by the server's index; if a worker throws before this line,
-                        // WaitAll below never returns.
-                        resetEvents[esxi.index].Set();
+                        finally
+                        {
+                            // Signals by the server's index, also after a failure, so WaitAll
+                            // below returns.
+                            resetEvents[index].Set();
+                        }
                     }, i);
                 }
                 // WaitHandle.WaitAll throws NotSupportedException for more than 64 handles.
                 System.Threading.WaitHandle.WaitAll(resetEvents);
+                foreach (System.Threading.ManualResetEvent resetEvent in resetEvents)
+                    resetEvent.Close();
                 bool desactivado;
                 bool sinvCenterValid = true;
                 // Removing an entry inside foreach invalidates the enumerator, so each pass
@@ -167,6 +180,9 @@ namespace autodeploy
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
             VIApplication = viApp;
+            // Must be captured on the loading thread before any pool work, because callUnload
+            // posts to it.
+            _loaderSyncContext = SynchronizationContext.Current;
             if (!Settings.Init())
             {
                 this.callUnload();
@@ -177,10 +193,6 @@ namespace autodeploy
             {
                 ExtensionAboutTMI.VI_APP = viApp;
 
-                // Must be captured on the loading thread before any pool work, because callUnload
-                // posts to it.
-                _loaderSyncContext = SynchronizationContext.Current;
-                
                 mainPvView = new pvMainPXE(this);
                 mainPvView.Init();
 

@@ -597,7 +597,7 @@ namespace autodeploy.cltmenu
         _ucDeployRule = null;
         _ucAutoDeployServer = null;
         _ucEsxHostMatchingRules = null;
-        _ucAutoDeployServer = null;
+        _ucHostProfileAnswer = null;
       }
       catch (Exception ex)
       {

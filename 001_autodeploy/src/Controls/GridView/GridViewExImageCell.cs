@@ -118,6 +118,7 @@ namespace autodeploy.Controls.GridView
          GridViewExImageCell cell = base.Clone() as GridViewExImageCell;
          cell.imageValue = this.imageValue;
          cell.imageSize = this.imageSize;
+         cell.textDistance = this.textDistance;
          cell.CellImagePosition = this.CellImagePosition;
          return (object)cell;
       }
@@ -138,16 +139,17 @@ namespace autodeploy.Controls.GridView
                   case PaintPosition.LEFT:
                   {
                      // The image is always scaled to 16x16, whatever its real size. The text
-                     // starts at the image height plus textDistance: 16 + 10 = 26px from the
+                     // starts at the drawn image width plus textDistance: 16 + 10 = 26px from the
                      // cell's left edge.
                      graphics.DrawImage(this.Image, cellBounds.Location.X + 3, cellBounds.Location.Y, 16, 16);
                      graphics.DrawString(value.ToString(), this.InheritedStyle.Font, new SolidBrush(this.InheritedStyle.ForeColor),
-                        cellBounds.Location.X + this.Image.Height + this.textDistance, cellBounds.Location.Y);
+                        cellBounds.Location.X + 16 + this.textDistance, cellBounds.Location.Y);
                      break;
                   }
                   case PaintPosition.RIGHT:
                   {
-                     graphics.DrawImage(this.Image, cellBounds.Height - this.Image.Height, cellBounds.Location.Y, 16, 16);
+                     // The 16px image ends at the cell's right edge.
+                     graphics.DrawImage(this.Image, cellBounds.Right - 16, cellBounds.Location.Y, 16, 16);
                      graphics.DrawString(value.ToString(), this.InheritedStyle.Font, new SolidBrush(this.InheritedStyle.ForeColor),
                         cellBounds.Location.X, cellBounds.Location.Y);
                      break;

@@ -129,7 +129,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             // 
             this._numPrefixLen.Location = new System.Drawing.Point(142, 66);
             this._numPrefixLen.Maximum = new decimal(new int[] {
-            254,
+            128,
             0,
             0,
             0});
@@ -228,7 +228,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                 }
                 ProfileParameterValueIpV6Prefixlen prefixlen = this.profilePath.parameters["prefixlen"].value as ProfileParameterValueIpV6Prefixlen;
                 // A prefix length of 0 is treated as unset. A stored value above the control's
-                // maximum of 254 throws here.
+                // maximum of 128 throws here.
                 if (prefixlen.prefixlen != 0)
                 {
                     _numPrefixLen.Value = prefixlen.prefixlen;
@@ -277,9 +277,9 @@ namespace autodeploy.Wizard.AddProfileTemplate
             }
 
             IPAddress startingAddress;
-            // The address must parse as an IPAddress. The raw text is what gets stored, not the
+            // The address must parse as an IPv6 address. The raw text is what gets stored, not the
             // parsed form.
-            if (!IPAddress.TryParse(_ipStartingAddress.Text, out startingAddress))
+            if (!IPAddress.TryParse(_ipStartingAddress.Text, out startingAddress) || startingAddress.AddressFamily != System.Net.Sockets.AddressFamily.InterNetworkV6)
             {
                 Dialogs.ShowWarning("Network Ip address is missing or wrong", "Invalid Input", MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
                 return PageValidationResult.NotAccepted;

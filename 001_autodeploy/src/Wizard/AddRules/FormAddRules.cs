@@ -203,7 +203,7 @@ namespace autodeploy.Wizard.AddRules
          myTocName = new TocName(this, deployRule);
          myTocImageProfiles = new TocImageProfiles(this, deployRule);
          myTocAddRuleSummary = new TocAddRuleSummary(this,deployRule);
-         this.Text = "Edit Rule ";
+         this.Text = edit ? "Edit Rule " : "Create a new Rule ";
       }
 
       public FormAddRules()

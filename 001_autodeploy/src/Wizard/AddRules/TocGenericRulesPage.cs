@@ -308,10 +308,7 @@ namespace autodeploy.Wizard.AddRules
             if (value != null)
             {
                this._chkDomain.Checked = true;
-               // This setter does not replace the placeholder, so a domain pattern that contained
-               // a comma shows "<!comma!>" literally. The uuid, hostname, ipv4 and mac setters
-               // behave the same way.
-               this._txtDomain.Text = value;
+               this._txtDomain.Text = value.Replace("<!comma!>", "\\" + RuleSeparator);
             }
             else
             {
@@ -359,7 +356,7 @@ namespace autodeploy.Wizard.AddRules
             if (value != null)
             {
                this._chkUUID.Checked = true;
-               this._txtUUID.Text = value;
+               this._txtUUID.Text = value.Replace("<!comma!>", "\\" + RuleSeparator);
             }
             else
             {
@@ -383,7 +380,7 @@ namespace autodeploy.Wizard.AddRules
             if (value != null)
             {
                this._chkHostname.Checked = true;
-               this._txtHostname.Text = value;
+               this._txtHostname.Text = value.Replace("<!comma!>", "\\" + RuleSeparator);
             }
             else
             {
@@ -407,7 +404,7 @@ namespace autodeploy.Wizard.AddRules
             if (value != null)
             {
                this._chkIpv4.Checked = true;
-               this._txtIpAddresses.Text = value;
+               this._txtIpAddresses.Text = value.Replace("<!comma!>", "\\" + RuleSeparator);
             }
             else
             {
@@ -479,7 +476,7 @@ namespace autodeploy.Wizard.AddRules
             if (value != null)
             {
                this._chkMac.Checked = true;
-               this._txtMACs.Text = value;
+               this._txtMACs.Text = value.Replace("<!comma!>", "\\" + RuleSeparator);
             }
             else
             {

@@ -44,9 +44,11 @@ namespace autodeploy.Wizard.AddRules {
         private Vmomi.ServiceInstanceContent serviceInstanceContent;
         public Vmomi.Profile.Profile hostProfile {
             get {
-                // Row 0 is the "<No host profile>" row and has no Tag, so choosing it yields null
-                // here. Reading SelectedRow also refreshes selectedlProfile as a side effect.
-                return (Vmomi.Profile.Profile)_gridProfiles.Rows[SelectedRow].Cells[_colName.Name].Tag;
+                // Row 0 is the "<No host profile>" row and has no Tag, so choosing it, or no row,
+                // yields null here. Reading SelectedRow also refreshes selectedlProfile as a side
+                // effect.
+                int row = SelectedRow;
+                return row == -1 ? null : (Vmomi.Profile.Profile)_gridProfiles.Rows[row].Cells[_colName.Name].Tag;
             }
             set { }
         }
@@ -99,8 +101,7 @@ namespace autodeploy.Wizard.AddRules {
                 hostProfileManager = serviceInstanceContent.HostProfileManager;
                 clusterProfileManager = serviceInstanceContent.ClusterProfileManager;
                 folderType = wizardFolder.folder.Type;
-                // defaultProfile is only recomputed for host folders. For other folder types it
-                // keeps whatever value it had before.
+                // Only a host folder can inherit a profile; other folder types have none.
                 if (folderType == pxevCenterFolderType.host) {
                     ProfileArray associatedProfiles = hostProfileManager.FindAssociatedProfile(wizardFolder.me);
                     if (associatedProfiles.Count > 0) {
@@ -108,6 +109,8 @@ namespace autodeploy.Wizard.AddRules {
                     } else {
                         defaultProfile = null;
                     }
+                } else {
+                    defaultProfile = null;
                 }
                 // The full server list is fetched only when no profile is inherited. When a
                 // profile is inherited, the grid shows just that one profile besides the "no
