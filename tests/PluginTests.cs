@@ -53,6 +53,12 @@ namespace AutoDeploy.Tests
       {
          XmlElement autodeploy = loaded.Servers.Description.DocumentElement["server"]["autodeploy"];
          ucAutoDeployServer view = loaded.Show<ucAutoDeployServer>("Auto Deploy Server");
+         // Each read lets its connection go, so the tab reads the server again on every reload.
+         for (int i = 0; i < 3; i++)
+         {
+            Ui.Run(() => view.Reload());
+            Ui.Until(() => view.Grid.Enabled, 20);
+         }
          string[] cells = Ui.Run(() => view.Grid.Rows.Cast<DataGridViewRow>().Single().Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray());
          string bootUrl = autodeploy.GetAttribute("bootUrl");
          Assert.Equal(new[] { "vc01.lab.local", autodeploy.GetAttribute("biosDhcpFileName"), autodeploy.GetAttribute("efiDhcpFileName"), bootUrl,

@@ -70,6 +70,17 @@ namespace AutoDeploy.Tests
          Assert.Same(folder, hp.ItemList.Single());
          Assert.Equal("vendor=HP ,model=ProLiant DL360p Gen8,DL380\\,x", hp.PatternListToString());
          Assert.Equal("vendor=HP \\par \\tab \\tab     model=ProLiant DL360p Gen8 \\par \\tab \\tab     model=DL380,x", hp.PatternListToRtf());
+         Assert.Null(client.GetLiveRuleSet().Parent);
+
+         // Items that failed to convert while the server was away are converted again on the next read.
+         RemoteImageProfile image = StandInServers.ImageProfile("Lab-5.0.0-no-storage");
+         DeployRule imaged = client.CreateDeployRule("Imaged hosts", Patterns("vendor", "HP"), new object[] { image });
+         imaged.PatternListToString();
+         client.RbdConnectivityService.Disconnect(false);
+         Assert.Throws<DeployAutomationError>(() => imaged.ItemList);
+         Assert.Throws<DeployAutomationError>(() => imaged.ItemList);
+         client.RbdConnectivityService.Connect();
+         Assert.Equal(image.Uid, ((RemoteImageProfile)imaged.ItemList.Single()).Uid);
       }
 
       [Fact]
@@ -148,6 +159,7 @@ namespace AutoDeploy.Tests
          Assert.Equal("From:2001:db8::a  To:2001:db8::c", new ProfileParameterValueIpV6Range("2001:db8::a").getRange(2));
          Assert.Equal("64", new ProfileParameterValueIpV6Prefixlen(64m).getNext(5));
          Assert.Equal("From:esx7  To:esx9", new ProfileParameterValueHostName { prefix = "esx", startingNumber = 7 }.getRange(2));
+         Assert.Equal("00:50:56:0b:01:04", new ProfileParameterValueMacRange("00:50:56:0b:00:fa").getNext(10));
       }
    }
 }

@@ -49,13 +49,13 @@ namespace EvteTo.net.RBDAutomation
                 vibUrl = waiterManager.CacheContentBaseUrl("vib", vib.Guid);
                 if (vibUrl == null)
                 {
-                    // VIB didn't exist, check if it was cached
-                    string tempFileName = Path.GetTempFileName();
-
                     // A package without source URLs aborts the whole conversion, not just this
                     // package.
                     if (vib.SourceUrls == null || vib.SourceUrls.Length == 0)
                         throw new Exception("VIB has no source URLs");
+
+                    // VIB didn't exist, check if it was cached
+                    string tempFileName = Path.GetTempFileName();
 
                     DepotManager dm = null;
                     bool urlPreferred = true;
@@ -70,11 +70,11 @@ namespace EvteTo.net.RBDAutomation
 
                     RbdClient.uploadMessage(String.Format("Downloading {0}", vib));
 
-                    EvteTo.net.ImageBuilder.Impl.Task ibTask = dm.DownloadPackage(tempFileName,
-                        vib.Guid, urlPreferred);
-                    FileInfo fi = new FileInfo(tempFileName);
                     try
                     {
+                        EvteTo.net.ImageBuilder.Impl.Task ibTask = dm.DownloadPackage(tempFileName,
+                            vib.Guid, urlPreferred);
+                        FileInfo fi = new FileInfo(tempFileName);
                         // Polls every 100 ms. Refreshing the FileInfo lets Length report the bytes
                         // written so far.
                         while (!ibTask.Done)

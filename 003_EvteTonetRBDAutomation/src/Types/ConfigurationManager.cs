@@ -81,24 +81,26 @@ namespace EvteTo.net.RBDAutomation.Types
                 byte[] buf = new byte[8192];
                 HttpWebRequest req = (HttpWebRequest)
                    WebRequest.Create(envinfo);
-                HttpWebResponse response = (HttpWebResponse)
-                   req.GetResponse();
-                Stream resStream = response.GetResponseStream();
-                string tempString = null;
-                int count = 0;
-                do
+                using (HttpWebResponse response = (HttpWebResponse)
+                   req.GetResponse())
+                using (Stream resStream = response.GetResponseStream())
                 {
-                    count = resStream.Read(buf, 0, buf.Length);
-                    if (count != 0)
+                    string tempString = null;
+                    int count = 0;
+                    do
                     {
-                        // Decoding each chunk as ASCII on its own is only exact for single-byte
-                        // text; other bytes come out as '?'.
-                        tempString = Encoding.ASCII.GetString(buf, 0,
-                           count);
-                        sb.Append(tempString);
+                        count = resStream.Read(buf, 0, buf.Length);
+                        if (count != 0)
+                        {
+                            // Decoding each chunk as ASCII on its own is only exact for single-byte
+                            // text; other bytes come out as '?'.
+                            tempString = Encoding.ASCII.GetString(buf, 0,
+                               count);
+                            sb.Append(tempString);
+                        }
                     }
+                    while (count > 0); // any more data to read?
                 }
-                while (count > 0); // any more data to read?
 
 
                 // Splitting on cell tags leaves label and value as adjacent entries, so each label

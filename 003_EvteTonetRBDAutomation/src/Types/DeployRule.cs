@@ -122,15 +122,17 @@ namespace EvteTo.net.RBDAutomation.Types {
                lock(this) {
                   if (_itemList == null) {
                      // The array is sized from the spec, and each entry is converted once. Any
-                     // conversion failure surfaces as DeployAutomationError.
-                     _itemList = new Object[Spec.itemList.Length];
-                     for (int i = 0; i < _itemList.Length; i++) {
+                     // conversion failure surfaces as DeployAutomationError, and the array is
+                     // cached only once every entry is converted.
+                     Object[] itemList = new Object[Spec.itemList.Length];
+                     for (int i = 0; i < itemList.Length; i++) {
                         try {
-                           _itemList[i] = RbdHelper.ConvertToVIObject(_rbdClient, Spec.itemList[i]);
+                           itemList[i] = RbdHelper.ConvertToVIObject(_rbdClient, Spec.itemList[i]);
                         } catch (Exception e) {
                            throw new DeployAutomationError(String.Format("Failed to convert ItemList to VI Object: {0}", e));
                         }
                      }
+                     _itemList = itemList;
                   }
                   return _itemList;
                }

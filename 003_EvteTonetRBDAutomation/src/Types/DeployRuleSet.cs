@@ -34,8 +34,9 @@ namespace EvteTo.net.RBDAutomation.Types
 
 		public DeployRuleSet Parent
 		{
-			// Creates a new wrapper on every read, with its own empty spec cache.
-			get { return new DeployRuleSet(_rbdClient, Spec.parent); }
+			// Creates a new wrapper on every read, with its own empty spec cache; null for a rule
+			// set without a parent.
+			get { return Spec.parent == null ? null : new DeployRuleSet(_rbdClient, Spec.parent); }
 		}
 
 		private DeployRule[] _ruleList;

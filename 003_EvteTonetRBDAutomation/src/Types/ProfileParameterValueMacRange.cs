@@ -21,11 +21,16 @@ namespace EvteTo.net.RBDAutomation.Types
                 string[] macaddress = startingMacAddress.Split(':');
                 byte nextbyte = Convert.ToByte(macaddress[5], 16);
                 // Convert.ToByte throws for an index outside 0..255. Adding to 0xFA with index 10
-                // wraps to 0x04 unchecked.
-                nextbyte = (byte)(nextbyte + Convert.ToByte(index));
+                // gives 0x04 and a carry of one into the byte before.
+                int sum = nextbyte + Convert.ToByte(index);
+                nextbyte = (byte)sum;
                 string lastIdx = string.Format("{0:X}", nextbyte);
-                // Only the last byte is incremented; it wraps past 0xFF without carrying into
-                // the other bytes (ineffective as long as the UI limits the range to 100.)
+                // The carry goes on into each earlier byte that wraps past 0xFF too.
+                for (int i = 4; i >= 0 && sum > 0xFF; i--)
+                {
+                    sum = Convert.ToByte(macaddress[i], 16) + 1;
+                    macaddress[i] = string.Format("{0:X2}", (byte)sum);
+                }
                 if (lastIdx.Length == 1)
                     lastIdx = '0' + lastIdx;
 
