@@ -322,7 +322,7 @@ namespace autodeploy
             if (!(sender.Content is System.Windows.Forms.ToolStripItem))
             {
                 sender.Content = new ExtensionhostScanPatchesTMI(sender, this);
-                sender.Activated -= OnMenuAboutExtensionActivated;
+                sender.Activated -= OnHostMenuHostScanPatchesExtensionActivated;
             }
         }
         private void OnHostMenuHostWOLActivated(Extension sender)
@@ -331,7 +331,7 @@ namespace autodeploy
             if (!(sender.Content is System.Windows.Forms.ToolStripItem))
             {
                 sender.Content = new ExtensionhostWOLTMI(sender, this);
-                sender.Activated -= OnMenuAboutExtensionActivated;
+                sender.Activated -= OnHostMenuHostWOLActivated;
             }
         }
         private void OnHostMenuSeparatorExtensionActivated(Extension sender)
@@ -340,7 +340,7 @@ namespace autodeploy
             if (!(sender.Content is System.Windows.Forms.ToolStripItem))
             {
                 sender.Content = new ExtensionImportSeparatorTMI(sender);
-                sender.Activated -= OnMenuAboutExtensionActivated;
+                sender.Activated -= OnHostMenuSeparatorExtensionActivated;
             }
         }
         private void OnMenuAboutExtensionActivated(Extension sender)
