@@ -39,7 +39,7 @@ namespace AutoDeploy.Tests
             using (Graphics g = Graphics.FromImage(red))
                g.Clear(Color.Red);
             grid.Columns.Insert(0, new DataGridViewTextBoxColumn { Width = 120 });
-            ((GridViewExImageColumn)grid.Columns[1]).CellImagePosition = EvteTo.CustomControls.GridViewEx.Painters.PaintPosition.RIGHT;
+            ((GridViewExImageColumn)grid.Columns[1]).CellImagePosition = EvteTo.CustomControls.GridViewEx.Painters.PaintPosition.Right;
             grid.Size = new Size(400, 100);
             grid.Rows.Add();
             GridViewExImageCell right = (GridViewExImageCell)grid.Rows[1].Cells[1];

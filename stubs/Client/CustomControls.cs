@@ -265,9 +265,7 @@ namespace EvteTo.CustomControls.GridViewEx.Painters
     {
         Left,
         Right,
-        Center,
-        LEFT = Left,
-        RIGHT = Right
+        Center
     }
 }
 

@@ -136,7 +136,7 @@ namespace autodeploy.Controls.GridView
             {
                switch(CellImagePosition)
                {
-                  case PaintPosition.LEFT:
+                  case PaintPosition.Left:
                   {
                      // The image is always scaled to 16x16, whatever its real size. The text
                      // starts at the drawn image width plus textDistance: 16 + 10 = 26px from the
@@ -146,7 +146,7 @@ namespace autodeploy.Controls.GridView
                         cellBounds.Location.X + 16 + this.textDistance, cellBounds.Location.Y);
                      break;
                   }
-                  case PaintPosition.RIGHT:
+                  case PaintPosition.Right:
                   {
                      // The 16px image ends at the cell's right edge.
                      graphics.DrawImage(this.Image, cellBounds.Right - 16, cellBounds.Location.Y, 16, 16);

@@ -66,16 +66,16 @@ namespace autodeploy.Wizard.AddProfileTemplate
          if (!profilePath.mandatory && _chkDefault.Checked)
          {
             profilePath.parameters.Remove("hostName");
-            return PageValidationResult.CONTINUE;
+            return PageValidationResult.Success;
          }
          if (_txtPrefix.Text.Trim() == String.Empty)
          {
             Dialogs.ShowWarning("Host name is missing", "Invalid Input", MessageBoxButtons.OK,
              MessageBoxDefaultButton.Button1);
-            return PageValidationResult.STAY;
+            return PageValidationResult.Error;
          }
          profilePath.parameters["hostName"] = new ProfileParameter("hostName", getValue());
-         return PageValidationResult.CONTINUE;
+         return PageValidationResult.Success;
       }
 
       private ProfileParameterValueHostName getValue()

@@ -43,9 +43,9 @@ namespace autodeploy.Wizard.AddProfileTemplate
          {
             Dialogs.ShowWarning("Starting Ip address is missing or wrong", "Invalid Input", MessageBoxButtons.OK,
              MessageBoxDefaultButton.Button1);
-            return PageValidationResult.STAY;
+            return PageValidationResult.Error;
          }
-         return PageValidationResult.CONTINUE;
+         return PageValidationResult.Success;
       }
 
       private void InitializeComponent()

@@ -109,7 +109,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             {
                profilePath.parameters.Remove("address");
                profilePath.parameters.Remove("subnetmask");
-               return PageValidationResult.CONTINUE;
+               return PageValidationResult.Success;
             }
          }
 
@@ -118,13 +118,13 @@ namespace autodeploy.Wizard.AddProfileTemplate
          {
             Dialogs.ShowWarning("Network Ip address is missing or wrong", "Invalid Input", MessageBoxButtons.OK,
              MessageBoxDefaultButton.Button1);
-            return PageValidationResult.STAY;
+            return PageValidationResult.Error;
          }
          if ((!_ipMask.ipAddressValidate()) || (!_ipMask.noZero()))
          {
             Dialogs.ShowWarning("Network Mask is missing or wrong", "Invalid Input", MessageBoxButtons.OK,
              MessageBoxDefaultButton.Button1);
-            return PageValidationResult.STAY;
+            return PageValidationResult.Error;
          }
 
          // Add or replace, so going back and forth overwrites the earlier values instead of
@@ -147,7 +147,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
          {
             profilePath.parameters["subnetmask"].value = new ProfileParameterValueIpMask(_ipMask.AddressString);
          }
-         return PageValidationResult.CONTINUE;
+         return PageValidationResult.Success;
       }
 
       private void _ipStartingAddress_IpChanged(object sender, EventArgs e)

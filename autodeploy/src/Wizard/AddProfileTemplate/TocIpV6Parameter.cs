@@ -273,7 +273,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             {
                 this.profilePath.parameters.Remove("address");
                 this.profilePath.parameters.Remove("prefixlen");
-                return PageValidationResult.Accepted;
+                return PageValidationResult.Success;
             }
 
             IPAddress startingAddress;
@@ -282,7 +282,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             if (!IPAddress.TryParse(_ipStartingAddress.Text, out startingAddress) || startingAddress.AddressFamily != System.Net.Sockets.AddressFamily.InterNetworkV6)
             {
                 Dialogs.ShowWarning("Network Ip address is missing or wrong", "Invalid Input", MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
-                return PageValidationResult.NotAccepted;
+                return PageValidationResult.Error;
             }
 
             // The parameter is added only when the key is absent; otherwise the existing parameter
@@ -304,7 +304,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             {
                 profilePath.parameters["prefixlen"].value = new ProfileParameterValueIpV6Prefixlen(_numPrefixLen.Value);
             }
-            return PageValidationResult.Accepted;
+            return PageValidationResult.Success;
         }
 
         private void _ipStartingAddress_IpChanged(object sender, EventArgs e)

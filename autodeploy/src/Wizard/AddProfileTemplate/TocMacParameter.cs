@@ -67,16 +67,16 @@ namespace autodeploy.Wizard.AddProfileTemplate
          if (!profilePath.mandatory && _chkDefault.Checked)
          {
             profilePath.parameters.Remove("mac");
-            return PageValidationResult.CONTINUE;
+            return PageValidationResult.Success;
          }
          if (!macValidate())
          {
             Dialogs.ShowWarning("Mac address is missing or wrong (six hex bytes separated by ':')", "Invalid Input",
              MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
-            return PageValidationResult.STAY;
+            return PageValidationResult.Error;
          }
          profilePath.parameters["mac"] = new ProfileParameter("mac", new ProfileParameterValueMacRange(_txtMac.Text.Trim()));
-         return PageValidationResult.CONTINUE;
+         return PageValidationResult.Success;
       }
 
       private bool macValidate()

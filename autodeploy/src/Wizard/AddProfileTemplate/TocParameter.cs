@@ -70,7 +70,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
       /// </summary>
       public override PageValidationResult ValidateData()
       {
-          return PageValidationResult.CONTINUE;
+          return PageValidationResult.Success;
       }
 
       protected override void Dispose(bool disposing)

@@ -218,7 +218,7 @@ namespace autodeploy.Wizard.AddRules
       {
          if (this.allHosts)
          {
-            return PageValidationResult.successfulValidation;
+            return PageValidationResult.Success;
          }
          if (this.vendor == null &&
              this.asset == null &&
@@ -231,9 +231,9 @@ namespace autodeploy.Wizard.AddRules
              this.oemString == null &&
              this.mac == null)
          {
-            return PageValidationResult.canceledValidation;
+            return PageValidationResult.Error;
          }
-         return PageValidationResult.successfulValidation;
+         return PageValidationResult.Success;
       }//public override PageValidationResult ValidateData()
       #endregion // wiz-related override
 

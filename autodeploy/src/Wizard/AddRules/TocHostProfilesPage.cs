@@ -152,9 +152,9 @@ namespace autodeploy.Wizard.AddRules {
         public override PageValidationResult ValidateData() {
             // Leaving the page is blocked until OnActivate has finished loading the profiles.
             if (!readyToNext) {
-                return PageValidationResult.Stay;
+                return PageValidationResult.Error;
             }
-            return PageValidationResult.Next;
+            return PageValidationResult.Success;
         }
         private void clAgents_VisibleChanged(object sender, EventArgs e) {
             if (Visible) {

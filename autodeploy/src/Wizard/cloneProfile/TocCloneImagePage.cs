@@ -75,9 +75,9 @@ namespace autodeploy.Wizard.cloneProfile
          if (imageName == String.Empty)
          {
             Dialogs.ShowWarning("Image profile name is missing", "Invalid Input", MessageBoxButtons.OK, MessageBoxDefaultButton.Button1);
-            return PageValidationResult.Stay;
+            return PageValidationResult.Error;
          }
-         return PageValidationResult.Next;
+         return PageValidationResult.Success;
       }
 
       private void InitializeComponent()
