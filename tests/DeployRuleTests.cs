@@ -51,7 +51,7 @@ namespace AutoDeploy.Tests
       {
          using (LoadedPlugin loaded = new LoadedPlugin())
          {
-            RbdClient client = LoadedPlugin.VCenters.Values.Single().rdbClient;
+            RbdClient client = LoadedPlugin.VCenters.Values.Single().rbdClient;
             ucDeployRule view = loaded.Show<ucDeployRule>("Deploy Rule");
             Ui.Answer<FormAddRules>(form =>
             {

@@ -44,7 +44,7 @@ namespace AutoDeploy.Tests
          using (LoadedPlugin loaded = new LoadedPlugin())
          {
             VCenter vc = LoadedPlugin.VCenters.Values.Single();
-            RbdClient client = vc.rdbClient;
+            RbdClient client = vc.rbdClient;
             client.ActivateDeployRule(client.CreateDeployRule("Dell hosts", RbdAutomationTests.Patterns("vendor", "Dell Inc."),
                new object[] { StandInServers.ImageProfile("Lab-5.0.0-standard") }));
             ucEsxHostMatchingRules view = loaded.Show<ucEsxHostMatchingRules>("Hosts");
@@ -126,7 +126,7 @@ namespace AutoDeploy.Tests
             Assert.Equal("FSpare", Host(client, "esx04.lab.local").parentFolder);
             Assert.Equal("192.168.10.11", esx01.getManagementIp());
 
-            esx01.getHostSytem().SetRuntime(HostSystem.ConnectionState.disconnected, true, HostSystem.PowerState.poweredOff);
+            esx01.getHostSystem().SetRuntime(HostSystem.ConnectionState.disconnected, true, HostSystem.PowerState.poweredOff);
             Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(0, 4).Select(i => esx01.StatusChanged()).ToArray());
          }
       }
@@ -148,8 +148,8 @@ namespace AutoDeploy.Tests
             HostProfileAnswerTemplate template = new HostProfileAnswerTemplate(profile, "192.168.10.13", 1);
 
             Assert.True(esx03.ApplyHostProfileAnswer(template));
-            Assert.Same(profile, esx03.getHostSytem().AppliedProfile);
-            esx03.getHostSytem().SetRuntime(HostSystem.ConnectionState.disconnected, false, HostSystem.PowerState.poweredOff);
+            Assert.Same(profile, esx03.getHostSystem().AppliedProfile);
+            esx03.getHostSystem().SetRuntime(HostSystem.ConnectionState.disconnected, false, HostSystem.PowerState.poweredOff);
             Assert.StartsWith("Error on HostProfile", Assert.Throws<DeployAutomationError>(() => esx03.ApplyHostProfileAnswer(template)).Message);
          }
       }

@@ -72,7 +72,7 @@ namespace AutoDeploy.Tests
          {
             receiver.Client.ReceiveTimeout = 10000;
             Settings.WriteSetting("WolPort", ((IPEndPoint)receiver.Client.LocalEndPoint).Port.ToString());
-            Vmomi.HostSystem esx03 = StandInServers.Find<Vmomi.HostSystem>(LoadedPlugin.VCenters.Values.Single().rdbClient, "esx03.lab.local");
+            Vmomi.HostSystem esx03 = StandInServers.Find<Vmomi.HostSystem>(LoadedPlugin.VCenters.Values.Single().rbdClient, "esx03.lab.local");
             Ui.Run(() =>
             {
                ExtensionImpl menu = (ExtensionImpl)loaded.Servers.App.GetExtensions("InventoryMenus.HostSystem").Single(e => e.Name == "Wake On Line");
@@ -98,7 +98,7 @@ namespace AutoDeploy.Tests
       public void UnloadDisconnectsTheServersAndCleansTheGlobals()
       {
          LoadedPlugin loaded = new LoadedPlugin();
-         VIAutomation vimClient = LoadedPlugin.VCenters.Values.Single().rdbClient.VimClient;
+         VIAutomation vimClient = LoadedPlugin.VCenters.Values.Single().rbdClient.VimClient;
          Assert.NotNull(RbdClientManager.GetConnectedRbdClient(vimClient));
 
          loaded.Dispose();

@@ -39,7 +39,7 @@ namespace EvteTo.net.RBDAutomation
       /// </summary>
       public string FindServerAddress(string serverType)
       {
-         Vmomi.Extension extension = _rbdClient.VimClient.rdbSrvExtension;
+         Vmomi.Extension extension = _rbdClient.VimClient.rbdSrvExtension;
          if (extension != null && extension.Server != null)
             foreach (Vmomi.ExtensionServerInfo server in extension.Server)
                if (server.Type == serverType && !string.IsNullOrEmpty(server.Url))

@@ -10,6 +10,6 @@ namespace EvteTo.net.RBDAutomation
    public delegate void UploadDataCompletedEventHandler(object sender,
        string fileName, byte[] responseArray, WebException ex);
 
-   public delegate void UploadDataStarterdEventHandler(object sender,
+   public delegate void UploadDataStartedEventHandler(object sender,
       string fileName);
 }

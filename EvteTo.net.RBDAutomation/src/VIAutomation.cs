@@ -11,7 +11,7 @@ namespace EvteTo.net.RBDAutomation
     public class VIAutomation
     {
         private Vmomi.Extension _srvExtension;
-        private Vmomi.Extension _rdbSrvExtension;
+        private Vmomi.Extension _rbdSrvExtension;
         private String _key;
         private Service _service;
         private VIApp _ConnectivityService;
@@ -19,7 +19,7 @@ namespace EvteTo.net.RBDAutomation
         private ManagedObjectReference _serviceInstance;
         private String _vCenterGuid;
 
-        public VIAutomation(VIApp _ConnectivityService, Service _service, Vmomi.ServiceInstanceContent _serviceInstanceContent, ServerInfo srv, Vmomi.Extension _srvExtension, Vmomi.Extension _rdbSrvExtension)
+        public VIAutomation(VIApp _ConnectivityService, Service _service, Vmomi.ServiceInstanceContent _serviceInstanceContent, ServerInfo srv, Vmomi.Extension _srvExtension, Vmomi.Extension _rbdSrvExtension)
         {
             this.ConnectivityService = _ConnectivityService;
             this.service = _service;
@@ -31,7 +31,7 @@ namespace EvteTo.net.RBDAutomation
             this.key = srv.UserSession.Key;
 
             this.srvExtension = _srvExtension;
-            this.rdbSrvExtension = _rdbSrvExtension;
+            this.rbdSrvExtension = _rbdSrvExtension;
         }
 
         public String ConnectionId
@@ -49,10 +49,10 @@ namespace EvteTo.net.RBDAutomation
             get { return _srvExtension; }
             protected set { _srvExtension = value; }
         }
-        public Vmomi.Extension rdbSrvExtension
+        public Vmomi.Extension rbdSrvExtension
         {
-            get { return _rdbSrvExtension; }
-            protected set { _rdbSrvExtension = value; }
+            get { return _rbdSrvExtension; }
+            protected set { _rbdSrvExtension = value; }
         }
         public Vmomi.Extension CreateExtension()
         {

@@ -17,7 +17,7 @@ namespace autodeploy {
 
       public const string ExtensionName = "com.evteto.rbd.gui";
 
-      public const string RDBExtensionName = "com.evteto.rbd";
+      public const string RbdExtensionName = "com.evteto.rbd";
 
       public static EvteTo.net.ImageBuilder.ImageBuilder imageBuilder;
       public static log4net.ILog log;

@@ -37,14 +37,14 @@ namespace autodeploy
         {
             get
             {
-                if (rdbClient == null)
+                if (rbdClient == null)
                     return false;
-                return rdbClient.valid;
+                return rbdClient.valid;
             }
             protected set
             {
-                if (rdbClient != null)
-                    rdbClient.valid = value;
+                if (rbdClient != null)
+                    rbdClient.valid = value;
             }
         }
         public int index { get; protected set; }
@@ -73,10 +73,10 @@ namespace autodeploy
                 EvteTo.net.RBDAutomation.VIAutomation VI = new EvteTo.net.RBDAutomation.VIAutomation(VIApplication, Service, serviceInstanceContent, srv, extGUI, extBE);
                 try
                 {
-                    // If getting the client fails, rdbClient stays null and valid reads false. The
+                    // If getting the client fails, rbdClient stays null and valid reads false. The
                     // constructor then returns normally without loading templates or setting
                     // fileName.
-                    rdbClient = EvteTo.net.RBDAutomation.RbdClientManager.GetRbdClient(VI, Settings.cfgDir); 
+                    rbdClient = EvteTo.net.RBDAutomation.RbdClientManager.GetRbdClient(VI, Settings.cfgDir); 
                 }
                  
                 catch (Exception excep1)
@@ -84,14 +84,14 @@ namespace autodeploy
                     Globals.LogException(excep1);
                     valid = false;
                 }
-                // valid reflects only rdbClient; it is false whenever rdbClient is null.
+                // valid reflects only rbdClient; it is false whenever rbdClient is null.
                 if (valid)
                 {
                     // getInfo runs on a pool thread, so the constructor returns before it
                     // finishes.
                     ThreadPool.QueueUserWorkItem(delegate
                      {
-                         this.rdbClient.configurationManager.getInfo();
+                         this.rbdClient.configurationManager.getInfo();
                          Globals.log.InfoFormat("vCenter:{0} Get RBD Configuration Manager ", InstanceName); 
                      });
                     // When cfgDir is null, fileName stays null. File.Exists(null) returns false,
@@ -313,7 +313,7 @@ namespace autodeploy
                                                                         {
                                                                             if (Convert.ToInt16(optValue.Value) == 1)
                                                                             {
-                                                                                pxeHostSystem newHost = new pxeHostSystem(host, rdbClient);
+                                                                                pxeHostSystem newHost = new pxeHostSystem(host, rbdClient);
                                                                                 lock (lockedHostList)
                                                                                 {
                                                                                     _hosts.Add(newHost);
@@ -406,14 +406,14 @@ namespace autodeploy
                 }
             }
         }
-        public RbdClient rdbClient { get; set; }
+        public RbdClient rbdClient { get; set; }
 
         public string InstanceName
         {
             get
             {
                 // Null when the Auto Deploy client could not be obtained.
-                return rdbClient == null ? null : rdbClient.InstanceName;
+                return rbdClient == null ? null : rbdClient.InstanceName;
             }
         }
         public string GUID
@@ -487,9 +487,9 @@ namespace autodeploy
             List<DeployRuleSet> allRuleSet = new List<DeployRuleSet>();
             // Only the live rule set is compared. A rule is marked active when its Uid appears in
             // it; other rules keep the active value they were returned with.
-            allRuleSet.Add(rdbClient.GetLiveRuleSet());
+            allRuleSet.Add(rbdClient.GetLiveRuleSet());
             // add all available rules to this list
-            deployRuleList.AddRange(rdbClient.GetDeployRule(null));
+            deployRuleList.AddRange(rbdClient.GetDeployRule(null));
             // mark all active rues
             for (int ruleSetIdx = 0; ruleSetIdx < allRuleSet.Count; ruleSetIdx++)
                 for (int rulesIdx = 0; rulesIdx < allRuleSet[ruleSetIdx].RuleList.Length; rulesIdx++)
@@ -541,7 +541,7 @@ namespace autodeploy
             try
             {
                 Globals.log.InfoFormat("VCenter {0} disconnected", InstanceName);
-                EvteTo.net.RBDAutomation.RbdClientManager.DisposeRbdClient(rdbClient);
+                EvteTo.net.RBDAutomation.RbdClientManager.DisposeRbdClient(rbdClient);
             }
             catch (Exception exp)
             {
@@ -564,7 +564,7 @@ namespace autodeploy
         }
         /// <summary>
         /// The hosts are loaded lazily. This can still return null when serviceInstanceContent or
-        /// rdbClient is null.
+        /// rbdClient is null.
         /// </summary>
         public List<pxeHostSystem> hosts
         {
@@ -589,24 +589,24 @@ namespace autodeploy
         }
         public bool GetFolder()
         {
-            bool ertval = false;
+            bool retval = false;
                 try
                 {
-                    ertval = true;
+                    retval = true;
                 }
                 catch (System.Net.WebException webex)
                 {
                     Dialogs.ShowException(webex, "Error");
                     Globals.LogException(webex);
-                    ertval = false;
+                    retval = false;
                 }
                 catch (Exception exp)
                 {
                     Globals.LogException(exp);
                     Dialogs.ShowException(exp, "Error");
-                    ertval = false;
+                    retval = false;
                 }
-                return ertval;
+                return retval;
         }
         
         public void getHostsData()
@@ -616,7 +616,7 @@ namespace autodeploy
                 // While this is true, the monitor ignores entering hosts. The finally block clears
                 // it even after an error.
                 loadingHosts = true;
-                if (this.serviceInstanceContent != null && rdbClient != null)
+                if (this.serviceInstanceContent != null && rbdClient != null)
                 {
                     _hosts = new List<pxeHostSystem>();
                     // This uses the same filter as the monitor, so it lists the same hosts from
@@ -627,7 +627,7 @@ namespace autodeploy
                         HostSystem host = (HostSystem)objC.Obj;
                         Vmomi.Host.ConfigInfo mibiosOpStack = host.GetConfig();
                         Vmomi.Option.OptionValueArray mibiosOpArry = mibiosOpStack.Option;
-                        AddChildHosts(new Vmomi.HostSystemArray(new HostSystem[] { host }), rdbClient);
+                        AddChildHosts(new Vmomi.HostSystemArray(new HostSystem[] { host }), rbdClient);
                     }
                 }
             }

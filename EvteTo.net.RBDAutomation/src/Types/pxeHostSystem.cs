@@ -254,7 +254,7 @@ namespace EvteTo.net.RBDAutomation.Types
                 // and recomputes it on each read.
                 if (_parentFolder == null || _parentFolder == string.Empty)
                 {
-                    Vmomi.ManagedEntity parent = getHostSytem().GetParent();
+                    Vmomi.ManagedEntity parent = getHostSystem().GetParent();
                     if (parent.GetType() == typeof(Vmomi.ClusterComputeResource))
                     {
                         _parentFolder = "C" + parent.GetName();
@@ -609,7 +609,7 @@ namespace EvteTo.net.RBDAutomation.Types
         {
             return hostSystem.GetName();
         }
-        public Vmomi.HostSystem getHostSytem()
+        public Vmomi.HostSystem getHostSystem()
         {
             return hostSystem;
         }

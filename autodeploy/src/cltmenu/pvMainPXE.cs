@@ -152,7 +152,7 @@ namespace autodeploy.cltmenu
       this._lnEsxHostMatchingRules.TransparentColor = System.Drawing.Color.Empty;
       this._lnEsxHostMatchingRules.UseAlphaOnMouseOver = false;
       this._lnEsxHostMatchingRules.UseVisualStyleBackColor = true;
-      this._lnEsxHostMatchingRules.Click += new System.EventHandler(this._btnSettings_Click);
+      this._lnEsxHostMatchingRules.Click += new System.EventHandler(this._lnEsxHostMatchingRules_Click);
       // 
       // _lnDeployRule
       // 
@@ -469,7 +469,7 @@ namespace autodeploy.cltmenu
     }
 
 
-    public bool ISInitialized { get { return _Initialized; } }
+    public bool IsInitialized { get { return _Initialized; } }
 
     public bool needRefresh
     {
@@ -532,7 +532,7 @@ namespace autodeploy.cltmenu
       {
         SetNoArgsDelegate act = delegate
         {
-          _ucEsxHostMatchingRules.DesigneRow(hostSystem);
+          _ucEsxHostMatchingRules.RefreshRow(hostSystem);
         };
         this.Parent.Invoke(act);
       }
@@ -838,7 +838,7 @@ namespace autodeploy.cltmenu
       }
     }
 
-    private void _btnSettings_Click(object sender, EventArgs e)
+    private void _lnEsxHostMatchingRules_Click(object sender, EventArgs e)
     {
       if (_loaded)
       {

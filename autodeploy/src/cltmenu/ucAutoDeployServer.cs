@@ -30,7 +30,7 @@ namespace autodeploy.cltmenu
     {
       foreach (VCenter vc in Servers())
       {
-        ConfigurationManager cm = vc.rdbClient.configurationManager;
+        ConfigurationManager cm = vc.rbdClient.configurationManager;
         // Read again: the view may be shown before the read started at connection has finished.
         cm.getInfo();
         rows.Add(new object[] { vc, vc.InstanceName, cm.biosDhcpFileName, cm.efiDhcpFileName, cm.gPxeBootUrl,

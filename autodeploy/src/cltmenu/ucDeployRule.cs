@@ -76,7 +76,7 @@ namespace autodeploy.cltmenu
         string name = form.RuleName;
         ICollection<RbdApi.RulePattern> patterns = form.getPattern();
         object[] items = new object[] { form.remoteImageProfile, form.hostProfile, form.wizardFolder.me };
-        RbdClient client = rule == null ? Globals.vCenter[form.wizardFolder.vCenterGuid].rdbClient : rule.rbdClient;
+        RbdClient client = rule == null ? Globals.vCenter[form.wizardFolder.vCenterGuid].rbdClient : rule.rbdClient;
         Run(delegate
         {
           if (rule == null)

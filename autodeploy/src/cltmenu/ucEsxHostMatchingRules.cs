@@ -77,7 +77,7 @@ namespace autodeploy.cltmenu
         _grid.Rows.Remove(row);
     }
 
-    public void DesigneRow(pxeHostSystem h)
+    public void RefreshRow(pxeHostSystem h)
     {
       DataGridViewRow row = Find(h);
       if (row != null)
@@ -115,7 +115,7 @@ namespace autodeploy.cltmenu
         }
       }, delegate
       {
-        hosts.ForEach(DesigneRow);
+        hosts.ForEach(RefreshRow);
         if (errors.Count > 0)
           throw errors[0];
       });
@@ -143,7 +143,7 @@ namespace autodeploy.cltmenu
       {
         RemoteImageProfile profile = ShowModal(form) == DialogResult.OK ? form.remoteImageProfile : null;
         if (profile != null)
-          Run(delegate { host.ApplyESXImageProfile(profile); }, delegate { DesigneRow(host); });
+          Run(delegate { host.ApplyESXImageProfile(profile); }, delegate { RefreshRow(host); });
       }
     }
 

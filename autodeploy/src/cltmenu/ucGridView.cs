@@ -250,7 +250,7 @@ namespace autodeploy.cltmenu
     protected static VCenter Server(RbdClient client)
     {
       foreach (VCenter vc in Servers())
-        if (vc.rdbClient == client)
+        if (vc.rbdClient == client)
           return vc;
       return null;
     }

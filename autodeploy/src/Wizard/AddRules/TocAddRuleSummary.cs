@@ -80,7 +80,7 @@ namespace autodeploy.Wizard.AddRules
             strBuilder.Append("{\\colortbl ;\\red255\\green0\\blue0;\\red75\\green172\\blue198;}");
             strBuilder.Append("\\viewkind4\\uc1\\pard\\sl280\\slmult1\\f0\\fs17\\par");
             string remoteImageProfileName = string.Empty; ;
-            string hostProfilName = string.Empty; ;
+            string hostProfileName = string.Empty; ;
             string Folder = string.Empty; ;
             string PatternList = string.Empty; ;
             string deployLocation = string.Empty;
@@ -110,7 +110,7 @@ namespace autodeploy.Wizard.AddRules
                 // A missing previous item becomes "None" rather than empty, so an edit that adds a
                 // profile still shows Previous and New.
                 remoteImageProfileName = (remoteImageProfile == null ? "None" : remoteImageProfile.Name);
-                hostProfilName = (hostProfile == null ? "None" : hostProfile.GetName());
+                hostProfileName = (hostProfile == null ? "None" : hostProfile.GetName());
                 Folder = (ObjectPreviousFolder == null ? "None" : ObjectPreviousFolder.GetName());
                 // An empty or missing pattern list is shown as "All Hosts".
                 PatternList = (deployRule.PatternList == null || deployRule.PatternList.Length == 0 ? "All Hosts" : deployRule.PatternListToRtf());
@@ -137,9 +137,9 @@ namespace autodeploy.Wizard.AddRules
             }
 
             strBuilder.Append("\\b HostProfile   \\b0 ");
-            if (hostProfilName != string.Empty && hostProfilName != newHostProfile)
+            if (hostProfileName != string.Empty && hostProfileName != newHostProfile)
             {
-                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", hostProfilName);
+                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", hostProfileName);
                 strBuilder.AppendFormat("\\i \\tab New \\i0    \\tab:   {0} \\par\\par ", newHostProfile);
             }
             else

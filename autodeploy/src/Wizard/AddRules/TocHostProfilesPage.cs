@@ -40,12 +40,12 @@ namespace autodeploy.Wizard.AddRules {
         private pxevCenterFolderType folderType;
         private Vmomi.Profile.Host.ProfileManager hostProfileManager;
         private bool readyToNext = false;
-        private string selectedlProfile;
+        private string selectedProfileName;
         private Vmomi.ServiceInstanceContent serviceInstanceContent;
         public Vmomi.Profile.Profile hostProfile {
             get {
                 // Row 0 is the "<No host profile>" row and has no Tag, so choosing it, or no row,
-                // yields null here. Reading SelectedRow also refreshes selectedlProfile as a side
+                // yields null here. Reading SelectedRow also refreshes selectedProfileName as a side
                 // effect.
                 int row = SelectedRow;
                 return row == -1 ? null : (Vmomi.Profile.Profile)_gridProfiles.Rows[row].Cells[_colName.Name].Tag;
@@ -59,14 +59,14 @@ namespace autodeploy.Wizard.AddRules {
         #region Member Property
         /// <summary>
         /// Returns the index of the single selected row, or -1 when nothing is selected or the
-        /// lookup throws. It records the selected row's name in selectedlProfile before returning,
+        /// lookup throws. It records the selected row's name in selectedProfileName before returning,
         /// so callers read a fresh name.
         /// </summary>
         public int SelectedRow {
             get {
                 try {
                     if (_gridProfiles.SelectedRows.Count > 0) {
-                        selectedlProfile = _gridProfiles.Rows[_gridProfiles.SelectedRows[0].Index].Cells[_colName.Name].Value.ToString();
+                        selectedProfileName = _gridProfiles.Rows[_gridProfiles.SelectedRows[0].Index].Cells[_colName.Name].Value.ToString();
                         return _gridProfiles.SelectedRows[0].Index;
                     }
                 }
@@ -118,7 +118,7 @@ namespace autodeploy.Wizard.AddRules {
                 if (defaultProfile == null) {
                     vCenterProfiles = hostProfileManager.GetProfile();
                 }
-                DesigneGrid();
+                FillGrid();
                 if (deployRule != null) {
                     //Display selected host profile
                     foreach (var obj in (object[])deployRule.ItemList) {
@@ -158,7 +158,7 @@ namespace autodeploy.Wizard.AddRules {
         }
         private void clAgents_VisibleChanged(object sender, EventArgs e) {
             if (Visible) {
-                DesigneGrid();
+                FillGrid();
             }
         }
         #endregion
@@ -166,7 +166,7 @@ namespace autodeploy.Wizard.AddRules {
         private Vmomi.Profile.Host.HostProfile.ConfigInfo getDescription(Vmomi.Profile.Profile prof) {
             return prof.GetConfig() as Vmomi.Profile.Host.HostProfile.ConfigInfo;
         }
-        private void DesigneGrid() {
+        private void FillGrid() {
             try {
                 _gridProfiles.Rows.Clear();
                 //first row: no profile
@@ -235,12 +235,12 @@ namespace autodeploy.Wizard.AddRules {
                 }
                 // Returns early when the recorded name equals the previous one, so repeated
                 // SelectionChanged events for the same row do nothing.
-                if (previousSelected == selectedlProfile) {
+                if (previousSelected == selectedProfileName) {
                     return;
                 }
-                previousSelected = selectedlProfile;
+                previousSelected = selectedProfileName;
                 _gridProfiles.Rows[row].Selected = true;
-                selectedlProfile = _gridProfiles.Rows[row].Cells[_colName.Name].Value.ToString();
+                selectedProfileName = _gridProfiles.Rows[row].Cells[_colName.Name].Value.ToString();
             }
             catch (Exception ex) {
                 Globals.LogException(ex);

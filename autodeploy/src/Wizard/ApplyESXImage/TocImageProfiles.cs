@@ -221,7 +221,7 @@ namespace autodeploy.Wizard.ApplyESXImage
          if (initDone)
             return;
 
-         DesigneGrid();
+         FillGrid();
          initDone = true;
       }
       public override PageValidationResult ValidateData()
@@ -230,7 +230,7 @@ namespace autodeploy.Wizard.ApplyESXImage
       }
       #region Private Methods
       
-      private void DesigneGrid()
+      private void FillGrid()
       {
          try
          {
