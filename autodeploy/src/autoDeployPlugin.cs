@@ -48,15 +48,13 @@ namespace autodeploy
         {
             try
             {
-                // Fixed delay before reading the server list; the inline comment states its
-                // purpose.
                 System.Threading.Thread.Sleep(2000);//esperamos a todos los vmomi sean inicializados
                 Globals.vCenter = new Dictionary<string, VCenter>();
                 Globals.log.Info("Loading vCenter data");
 
                 // Workers add to a shared Dictionary, which is not safe for concurrent writes, so
                 // the adds are serialized.
-                object m_locker = new object();
+                object locker = new object();
                 resetEvents = new System.Threading.ManualResetEvent[VIApplication.ServerList.Count];
                 for (int i = 0; i < VIApplication.ServerList.Count; i++)
                 {
@@ -68,15 +66,15 @@ namespace autodeploy
                         int index = (int)s;
                         try
                         {
-                            VCenter esxi = new VCenter(index, VIApplication, VIApplication.ServerList[index], mainPvView);
-                            if (esxi.valid)
+                            VCenter vc = new VCenter(index, VIApplication, VIApplication.ServerList[index], mainPvView);
+                            if (vc.valid)
                             {
-                                esxi.getHostsData();
-                                esxi.startVCenterPropMonitor();
+                                vc.getHostsData();
+                                vc.startVCenterPropMonitor();
                             }
-                            lock (m_locker)
+                            lock (locker)
                             {
-                                Globals.vCenter.Add(esxi.GUID, esxi);
+                                Globals.vCenter.Add(vc.GUID, vc);
                             }
                         }
                         catch (Exception exc)
@@ -96,17 +94,17 @@ namespace autodeploy
                 System.Threading.WaitHandle.WaitAll(resetEvents);
                 foreach (System.Threading.ManualResetEvent resetEvent in resetEvents)
                     resetEvent.Close();
-                bool desactivado;
-                bool sinvCenterValid = true;
+                bool noneRemoved;
+                bool noValidVCenter = true;
                 // Removing an entry inside foreach invalidates the enumerator, so each pass
                 // removes at most one invalid server and restarts until a pass removes none.
                 do
                 {
-                    desactivado = true;
+                    noneRemoved = true;
 
-                    foreach (VCenter esxi in Globals.vCenter.Values)
+                    foreach (VCenter vc in Globals.vCenter.Values)
                     {
-                        if (!esxi.valid)
+                        if (!vc.valid)
                         {
                             // The last remaining entry is kept even when invalid, so the
                             // dictionary never becomes empty through this loop.
@@ -117,19 +115,19 @@ namespace autodeploy
                             else
                             {
                                 // remover de la lista
-                                Globals.vCenter.Remove(esxi.GUID);
-                                desactivado = false;
+                                Globals.vCenter.Remove(vc.GUID);
+                                noneRemoved = false;
                                 break;
                             }
                         }
                         // Set whenever the scan reaches a valid server; the value passed to loaded
                         // is true only if none was reached.
-                        sinvCenterValid = false;
+                        noValidVCenter = false;
                     }
                 }
-                while (!desactivado);
+                while (!noneRemoved);
                 initialized = true;
-                mainPvView.loaded(sinvCenterValid);
+                mainPvView.loaded(noValidVCenter);
                 return true;
             }
             catch (InvalidOperationException e)
@@ -203,18 +201,18 @@ namespace autodeploy
                         // and supplies the host name for the depot.
                         if (AssignServiceInfo())
                         {
-                            Dictionary<string, Vmomi.ServiceInstanceContent> _xservices = new Dictionary<string, Vmomi.ServiceInstanceContent>();
-                            string _xhost = string.Empty;
+                            Dictionary<string, Vmomi.ServiceInstanceContent> serviceContents = new Dictionary<string, Vmomi.ServiceInstanceContent>();
+                            string depotAddress = string.Empty;
                             foreach (VCenter vc in Globals.vCenter.Values)
                             {
-                                if (_xhost == string.Empty)
+                                if (depotAddress == string.Empty)
                                 {
                                     Globals.mainVCenter = vc;
-                                    _xhost = vc.HostName;
+                                    depotAddress = vc.HostName;
                                 }
-                                _xservices.Add(vc.GUID, vc.serviceInstanceContent);
+                                serviceContents.Add(vc.GUID, vc.serviceInstanceContent);
                             }
-                            Globals.InitDepot(_xservices, _xhost);
+                            Globals.InitDepot(serviceContents, depotAddress);
                             Globals.log.Info("Assigned VMomi");
                         }
                     }
@@ -240,11 +238,11 @@ namespace autodeploy
 
         private void disconnectServers()
         {
-            foreach (VCenter esxi in Globals.vCenter.Values)
+            foreach (VCenter vc in Globals.vCenter.Values)
             {
                 try
                 {
-                    esxi.Disconnect();
+                    vc.Disconnect();
                 }
                 catch
                 { 
@@ -267,8 +265,7 @@ namespace autodeploy
         }
         private void AddAllInventoryMenus()
         {
-            string folderInventoryMenuString = "InventoryMenus.HostSystem";
-            AddHostsMenuExtension(VIApplication, folderInventoryMenuString);
+            AddHostsMenuExtension(VIApplication, "InventoryMenus.HostSystem");
         }
         private void AddHostsMenuExtension(VIApp app, string extensionPoint)
         {

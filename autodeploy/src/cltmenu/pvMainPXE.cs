@@ -560,9 +560,9 @@ namespace autodeploy.cltmenu
           };
           this.Parent.Invoke(act);
 
-          foreach (VCenter cv in Globals.vCenter.Values)
+          foreach (VCenter vc in Globals.vCenter.Values)
           {
-            cv.refresh();
+            vc.refresh();
           }
           act = delegate
           {

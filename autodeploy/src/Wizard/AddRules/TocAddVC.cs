@@ -172,7 +172,7 @@ namespace autodeploy.Wizard.AddRules
                    // An unselected tree or a node without wizardFolders data gives null, which
                    // ValidateData treats as an invalid choice; a successful read also caches the
                    // folder for VCenterGuid.
-                   mFolder = ((TreeNode)_treeViewVCenter.SelectedNode).Tag as wizardFolders;
+                   mFolder = _treeViewVCenter.SelectedNode.Tag as wizardFolders;
                    return mFolder;
               }
               catch
@@ -199,21 +199,21 @@ namespace autodeploy.Wizard.AddRules
               drawTree();
               if (deployRule != null)
               {
-                  bool estaSel = false;
+                  bool folderSelected = false;
                   // Only entities whose exact runtime type is one of these four can select a node;
                   // a subclass fails the GetType comparison.
-                  foreach (object obj in (object[])this.deployRule.ItemList)
+                  foreach (object obj in this.deployRule.ItemList)
                   {
                       if (obj.GetType() == typeof(Vmomi.ManagedEntity) || obj.GetType() == typeof(Vmomi.ClusterComputeResource)
                           || obj.GetType() == typeof(Vmomi.Datacenter) || obj.GetType() == typeof(Vmomi.Folder))
                       {
                           chooseNode(_treeViewVCenter.Nodes, (Vmomi.ManagedEntity)obj);
-                          estaSel = true;
+                          folderSelected = true;
                       }
                   }
                   // With no location entity in the rule, the node for the rule's server is
                   // selected instead.
-                  if(!estaSel)
+                  if(!folderSelected)
                       chooseNode(_treeViewVCenter.Nodes, deployRule.rbdClient.vCenterGuid);
               }
           }
@@ -255,20 +255,20 @@ namespace autodeploy.Wizard.AddRules
       #endregion
 
       #region PrivateMethods
-      private void AddChildHosts(pxevCenterFolder folderData, TreeNode list,
+      private void AddChildHosts(pxevCenterFolder parentFolder, TreeNode parentNode,
          Vmomi.ManagedEntityArray meArray, string vCenterGuid)
       {
-         foreach (Vmomi.ManagedEntity hostFolderData in meArray)
+         foreach (Vmomi.ManagedEntity childEntity in meArray)
          {
-            if (hostFolderData is Vmomi.ClusterComputeResource)
+            if (childEntity is Vmomi.ClusterComputeResource)
             {
-               string hostName = ((hostFolderData as Vmomi.ClusterComputeResource) as Vmomi.ManagedEntity).GetName();
-               wizardFolders wizardFolder = new wizardFolders(hostFolderData);
+               string clusterName = childEntity.GetName();
+               wizardFolders wizardFolder = new wizardFolders(childEntity);
                wizardFolder.vCenterGuid = vCenterGuid;
                wizardFolder.folder.Type  = pxevCenterFolderType.ClusterComputeResource;
-               wizardFolder.folder.Name  = hostName;
+               wizardFolder.folder.Name  = clusterName;
                // An empty parent path marks a server root, so its direct children get "." as path.
-               if (folderData.path == string.Empty)
+               if (parentFolder.path == string.Empty)
                {
                    wizardFolder.folder.path = ".";
                }
@@ -277,64 +277,64 @@ namespace autodeploy.Wizard.AddRules
                    // The path holds the parent's path plus the parent's name, not this node's
                    // name; for a folder "Racks" under a datacenter "DC1" whose path is ".", a
                    // child gets "./DC1".
-                   wizardFolder.folder.path = string.Format("{0}/{1}", folderData.path, folderData.Name);
+                   wizardFolder.folder.path = string.Format("{0}/{1}", parentFolder.path, parentFolder.Name);
                }
-               wizardFolder.folder.datacenterName = folderData.datacenterName;
-               TreeNode node = list.Nodes.Add("ClusterComputeResource", hostName, 2, 2);
+               wizardFolder.folder.datacenterName = parentFolder.datacenterName;
+               TreeNode node = parentNode.Nodes.Add("ClusterComputeResource", clusterName, 2, 2);
                node.Tag = wizardFolder;
 
             }
-            else if (hostFolderData is Vmomi.ComputeResource)
+            else if (childEntity is Vmomi.ComputeResource)
             {
                 //ignore ComputeResource
             }
-            else if (hostFolderData is Vmomi.Folder)
+            else if (childEntity is Vmomi.Folder)
             {
-                string groupName = ((hostFolderData as Vmomi.Folder) as Vmomi.ManagedEntity).GetName();
-                wizardFolders wizardFolder = new wizardFolders(hostFolderData);
+                string groupName = childEntity.GetName();
+                wizardFolders wizardFolder = new wizardFolders(childEntity);
                 wizardFolder.vCenterGuid = vCenterGuid;
                 wizardFolder.folder.Type  = pxevCenterFolderType.Folder;
                 wizardFolder.folder.Name  = groupName;
-                if (folderData.path == string.Empty)
+                if (parentFolder.path == string.Empty)
                 {
                     wizardFolder.folder.path = ".";
                 }
                 else
                 {
-                    wizardFolder.folder.path = string.Format("{0}/{1}", folderData.path, folderData.Name);
+                    wizardFolder.folder.path = string.Format("{0}/{1}", parentFolder.path, parentFolder.Name);
                 }
-                wizardFolder.folder.datacenterName = folderData.datacenterName;
-                TreeNode node = list.Nodes.Add("Folder", groupName, 3, 4);
+                wizardFolder.folder.datacenterName = parentFolder.datacenterName;
+                TreeNode node = parentNode.Nodes.Add("Folder", groupName, 3, 4);
                 node.Tag = wizardFolder;
 
                 //Add childs
-                AddChildHosts(wizardFolder.folder, node, (hostFolderData as Vmomi.Folder).GetChildEntity(),
+                AddChildHosts(wizardFolder.folder, node, (childEntity as Vmomi.Folder).GetChildEntity(),
                     vCenterGuid);
             }
-            else if (hostFolderData is Vmomi.Datacenter)
+            else if (childEntity is Vmomi.Datacenter)
             {
-                string groupName = ((hostFolderData as Vmomi.Datacenter) as Vmomi.ManagedEntity).GetName();
-                wizardFolders wizardFolder = new wizardFolders(hostFolderData);
+                string groupName = childEntity.GetName();
+                wizardFolders wizardFolder = new wizardFolders(childEntity);
                 wizardFolder.vCenterGuid = vCenterGuid;
                 wizardFolder.folder.Type  = pxevCenterFolderType.Datacenter;
                 wizardFolder.folder.Name  = groupName;
-                if (folderData.path == string.Empty)
+                if (parentFolder.path == string.Empty)
                 { 
                     wizardFolder.folder.path = ".";
                 }
                 else
                 {
-                    wizardFolder.folder.path = string.Format("{0}/{1}", folderData.path, folderData.Name);
+                    wizardFolder.folder.path = string.Format("{0}/{1}", parentFolder.path, parentFolder.Name);
                 }
                 // A datacenter names itself; every node below it inherits this name through
-                // folderData.
+                // parentFolder.
                 wizardFolder.folder.datacenterName = groupName;
-                TreeNode node = list.Nodes.Add("Datacenter", groupName, 1, 1);
+                TreeNode node = parentNode.Nodes.Add("Datacenter", groupName, 1, 1);
                 node.Tag = wizardFolder;
                 // Only the host folder is walked, so VM, datastore and network folders never
                 // appear.
                 AddChildHosts(wizardFolder.folder, node, 
-                    (hostFolderData as Vmomi.Datacenter).GetHostFolder().GetChildEntity(),
+                    (childEntity as Vmomi.Datacenter).GetHostFolder().GetChildEntity(),
                     vCenterGuid);
             }
             else
@@ -392,20 +392,20 @@ namespace autodeploy.Wizard.AddRules
             // Clearing first keeps repeated page activations from adding duplicate server
             // branches.
             _treeViewVCenter.Nodes.Clear();
-            foreach (VCenter esxi in Globals.vCenter.Values)
+            foreach (VCenter vc in Globals.vCenter.Values)
             {
-               Vmomi.ManagedEntity meF = esxi.serviceInstanceContent.RootFolder;
+               Vmomi.ManagedEntity rootFolder = vc.serviceInstanceContent.RootFolder;
                // The node text marks the server itself as the "no folder" choice.
-               TreeNode list = _treeViewVCenter.Nodes.Add("vcenter", esxi.InstanceName + " (No Folder)", 0, 0);
-               wizardFolders wizardFolder = new wizardFolders(meF);
-               wizardFolder.vCenterGuid = esxi.GUID;
+               TreeNode serverNode = _treeViewVCenter.Nodes.Add("vcenter", vc.InstanceName + " (No Folder)", 0, 0);
+               wizardFolders wizardFolder = new wizardFolders(rootFolder);
+               wizardFolder.vCenterGuid = vc.GUID;
                wizardFolder.folder.datacenterName = string.Empty;
                wizardFolder.folder.path = string.Empty;
-               wizardFolder.folder.Name = esxi.InstanceName;
+               wizardFolder.folder.Name = vc.InstanceName;
                wizardFolder.folder.Type = pxevCenterFolderType.vCenter;
-               list.Tag = wizardFolder;
-               this.AddChildHosts(wizardFolder.folder, list,
-                  (meF as Vmomi.Folder).GetChildEntity(), wizardFolder.vCenterGuid);
+               serverNode.Tag = wizardFolder;
+               this.AddChildHosts(wizardFolder.folder, serverNode,
+                  (rootFolder as Vmomi.Folder).GetChildEntity(), wizardFolder.vCenterGuid);
             }
             _treeViewVCenter.ExpandAll();
 
