@@ -207,7 +207,7 @@ namespace autodeploy
                 }
                 depotRoot = key.GetValue("DefaultSoftwareDepotPath", string.Empty).ToString();
                 appDataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "EvteTo");
-                cfgDir = Path.Combine(appDataDir, "AutoDeployGui");
+                cfgDir = Path.Combine(appDataDir, __PRODUCTNAME);
                 if (depotRoot == string.Empty)
                 {
                     defaultSoftwareDepotPath = Path.Combine(cfgDir, "Depot");
@@ -282,11 +282,11 @@ namespace autodeploy
             if (clients.Length > 1)
             {
                 suffix = string.Format("{0}_{1}", suffix, Process.GetCurrentProcess().Id);
-                appender.File = Path.Combine(logPath, string.Format("{0}-{1}.log", "AutoDeployGui", suffix));
+                appender.File = Path.Combine(logPath, string.Format("{0}-{1}.log", LogName, suffix));
             }
             else
             {
-                appender.File = Path.Combine(logPath, string.Format("{0}.log", "AutoDeployGui"));
+                appender.File = Path.Combine(logPath, string.Format("{0}.log", LogName));
             }
             appender.AppendToFile = true;
             appender.RollingStyle = RollingFileAppender.RollingMode.Composite;

@@ -32,7 +32,7 @@ namespace autodeploy
         private List<DeployRule> _deployRules;
         private List<pxeHostSystem> _hosts;
         private string _ID;
-        private object lockedHostList = new object(); 
+        private object hostListLock = new object(); 
         public bool valid
         {
             get
@@ -65,8 +65,8 @@ namespace autodeploy
                 Service = ServiceManager.GetService(new System.Uri(srv.ServiceUrl), srv.UserSession.SessionCookie);
                 guid = VirtualInfrastructure.ManagedObject.ToGuid(serviceInstance.ServerUuid, serviceInstance.WsdlTypeName, serviceInstance.Id);
                 serviceInstanceContent = (Service.ManagedObjects[guid] as ServiceInstance).RetrieveContent();
-                Vmomi.Extension extGUI = serviceInstanceContent.ExtensionManager.FindExtension("com.evteto.rbd.gui");
-                Vmomi.Extension extBE = serviceInstanceContent.ExtensionManager.FindExtension("com.evteto.rbd");
+                Vmomi.Extension extGUI = serviceInstanceContent.ExtensionManager.FindExtension(Globals.ExtensionName);
+                Vmomi.Extension extBE = serviceInstanceContent.ExtensionManager.FindExtension(Globals.RbdExtensionName);
                 Service.UpdatesManager.PropertyCollector = serviceInstanceContent.PropertyCollector;
                 Service.UpdatesManager.Enabled = true;
                 propertyCollector = createPropertyCollector(out pfspec);
@@ -280,11 +280,11 @@ namespace autodeploy
                                                         {
                                                             HostSystem host = (HostSystem)((Vmomi.Core.PropertyCollector.ObjectUpdate)state).Obj;
                                                             pxeHostSystem h = null;
-                                                            lock (lockedHostList)
+                                                            lock (hostListLock)
                                                             {
                                                                 // Reading this.hosts runs getHostsData when _hosts
                                                                 // is null, and here that happens while
-                                                                // lockedHostList is held.
+                                                                // hostListLock is held.
                                                                 foreach (pxeHostSystem hs in this.hosts)
                                                                     if (hs.WsdlTypeName == host.WsdlTypeName && hs.Suid == host.Suid)
                                                                     {
@@ -314,7 +314,7 @@ namespace autodeploy
                                                                             if (Convert.ToInt16(optValue.Value) == 1)
                                                                             {
                                                                                 pxeHostSystem newHost = new pxeHostSystem(host, rbdClient);
-                                                                                lock (lockedHostList)
+                                                                                lock (hostListLock)
                                                                                 {
                                                                                     _hosts.Add(newHost);
                                                                                 }
@@ -353,7 +353,7 @@ namespace autodeploy
                                             // allowed because the loop breaks right after Remove.
                                             // Another iteration would throw on the modified list.
                                             // The lock keeps pool threads adding entering hosts out.
-                                            lock (lockedHostList)
+                                            lock (hostListLock)
                                             {
                                                 foreach (pxeHostSystem delHost in hosts)
                                                 {
@@ -371,7 +371,7 @@ namespace autodeploy
                                     case ObjectUpdate.Kind.modify:
                                         // Only hosts already in the list are refreshed; modify
                                         // updates for other hosts are dropped.
-                                        lock (lockedHostList)
+                                        lock (hostListLock)
                                         {
                                             foreach (pxeHostSystem h in hosts)
                                             {
@@ -449,7 +449,7 @@ namespace autodeploy
                 Vmomi.Profile.ProfileArray pArray = serviceInstanceContent.HostProfileManager.GetProfile();
                 // This returns null on any failure, not an empty list, so callers must check for
                 // null.
-                return new List<Vmomi.Profile.Profile>((Vmomi.Profile.Profile[])pArray.ToArray());
+                return new List<Vmomi.Profile.Profile>(pArray.ToArray());
             }
             catch (Exception exp)
             {
@@ -582,8 +582,7 @@ namespace autodeploy
             {
                 // The value returned by BackupConfiguration is handed back unchanged. An empty
                 // string means the host has no firmware system.
-                string downloadLink = ConfManager.FirmwareSystem.BackupConfiguration();
-                return downloadLink;
+                return ConfManager.FirmwareSystem.BackupConfiguration();
             }
             return string.Empty;
         }
@@ -625,8 +624,6 @@ namespace autodeploy
                     foreach (ObjectContent objC in ocArray)
                     {
                         HostSystem host = (HostSystem)objC.Obj;
-                        Vmomi.Host.ConfigInfo mibiosOpStack = host.GetConfig();
-                        Vmomi.Option.OptionValueArray mibiosOpArry = mibiosOpStack.Option;
                         AddChildHosts(new Vmomi.HostSystemArray(new HostSystem[] { host }), rbdClient);
                     }
                 }
@@ -656,16 +653,16 @@ namespace autodeploy
         {
             for (int i = 0; i < hsArray.Count; i++)
             {
-                var _hostConfigInfo = hsArray[i].GetConfig();
-                Vmomi.Option.OptionValueArray mibiosOpArry = _hostConfigInfo.Option;
-                foreach (Vmomi.Option.OptionValue optValue in mibiosOpArry)
+                var hostConfigInfo = hsArray[i].GetConfig();
+                Vmomi.Option.OptionValueArray options = hostConfigInfo.Option;
+                foreach (Vmomi.Option.OptionValue optValue in options)
                 {
                     if (optValue.Key == "UserVars.PXEBootEnabled")
                     {
                         if (Convert.ToInt16(optValue.Value) == 1)
                         {
                             pxeHostSystem newHost = new pxeHostSystem(hsArray[i], _rbdClient);
-                            lock (lockedHostList)
+                            lock (hostListLock)
                             {
                                 _hosts.Add(newHost);
                             }
@@ -687,14 +684,14 @@ namespace autodeploy
             {
                 if (me is Vmomi.HostSystem)
                 {
-                    Vmomi.Option.OptionValueArray mibiosOpArry = (me as Vmomi.HostSystem).GetConfig().Option;
-                    foreach (Vmomi.Option.OptionValue optValue in mibiosOpArry)
+                    Vmomi.Option.OptionValueArray options = (me as Vmomi.HostSystem).GetConfig().Option;
+                    foreach (Vmomi.Option.OptionValue optValue in options)
                     {
                         // Here the option only has to be present; its value is not checked.
                         if (optValue.Key == "UserVars.PXEBootEnabled")
                         {
                             pxeHostSystem newHost = new pxeHostSystem(me as Vmomi.HostSystem, _rbdClient);
-                            lock (lockedHostList)
+                            lock (hostListLock)
                             {
                                 _hosts.Add(newHost);
                             }
