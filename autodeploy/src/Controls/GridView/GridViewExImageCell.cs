@@ -120,7 +120,7 @@ namespace autodeploy.Controls.GridView
          cell.imageSize = this.imageSize;
          cell.textDistance = this.textDistance;
          cell.CellImagePosition = this.CellImagePosition;
-         return (object)cell;
+         return cell;
       }
 
       protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)

@@ -12,7 +12,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
         System.ComponentModel.IContainer components;
         bool edit;
         private TocSummary myTocSummaryPage = null;
-        private List<Parameters> myTocName = null;
+        private List<Parameters> parameterPages = null;
         private TocHostNumbers myTocHostNumbers = null;
         Vmomi.Profile.Profile hostProfile;
         public HostProfileAnswerTemplate hostProfileAnswerTemplate;
@@ -104,7 +104,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             this.hostProfileAnswerTemplate = _hostProfileAnswerTemplate;
             this.hostProfile = _hostProfile;
             this.myTocSummaryPage = new TocSummary(this);
-            this.myTocName = new List<Parameters>();
+            this.parameterPages = new List<Parameters>();
             this.myTocHostNumbers = new TocHostNumbers(this);
             if (edit) {
                 this.Text = "Edit Host Profile Answer Template ( " + _hostProfile.GetName()+" )";
@@ -165,7 +165,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     } else {
                                         TempProfilePath.parameters.Add("hostName", new ProfileParameter("hostName", new ProfileParameterValueHostName()));
                                     }
-                                    this.myTocName.Add(new TocHostNameParameter(this, TempProfilePath));
+                                    this.parameterPages.Add(new TocHostNameParameter(this, TempProfilePath));
                                     break;
                                 case "DhcpHostName":
                                     break;
@@ -277,7 +277,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                     } else {
                                         TempProfilePath.parameters.Add("mac", new ProfileParameter("mac", new ProfileParameterValueMacRange()));
                                     }
-                                    this.myTocName.Add(new TocMacParameter(this, TempProfilePath));
+                                    this.parameterPages.Add(new TocMacParameter(this, TempProfilePath));
                                     break;
                                 case "NoDefaultOption":
                                     break;
@@ -299,8 +299,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                 }
                 
                 // The IP config policies are read separately from the port group's own policies.
-                Vmomi.Profile.PolicyArray ip6p = p.IpConfig.Policy;
-                foreach (Vmomi.Profile.Policy policy in ip6p) {
+                foreach (Vmomi.Profile.Policy policy in p.IpConfig.Policy) {
                     bool useDefault = false;
                     switch (policy.Id) {
                         case "IpAddressPolicy":
@@ -327,7 +326,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                         TempProfilePath.parameters.Add("address", new ProfileParameter("address", new ProfileParameterValueIpRange()));
                                         TempProfilePath.parameters.Add("subnetmask", new ProfileParameter("subnetmask", new ProfileParameterValueIpMask()));
                                     }
-                                    this.myTocName.Add(new TocIpParameter(this, TempProfilePath));
+                                    this.parameterPages.Add(new TocIpParameter(this, TempProfilePath));
                                     break;
                                 default:
                                     break;
@@ -365,7 +364,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
                                         TempProfilePath.parameters.Add("address", new ProfileParameter("address", new ProfileParameterValueIpV6Range()));
                                         TempProfilePath.parameters.Add("prefixlen", new ProfileParameter("prefixlen", new ProfileParameterValueIpV6Prefixlen()));
                                     }
-                                    this.myTocName.Add(new TocIpV6Parameter(this, TempProfilePath));
+                                    this.parameterPages.Add(new TocIpV6Parameter(this, TempProfilePath));
                                     break;
                                 case "NoDefaultOption":
                                     break;
@@ -382,7 +381,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             // Page order is host numbers first, then the parameter pages in the order they were
             // found. Initialize runs only after every page is added.
             this.mPages.AddPage(this.myTocHostNumbers);
-            foreach (TocParameter p in this.myTocName) {
+            foreach (TocParameter p in this.parameterPages) {
                 this.mPages.AddPage(p);
             }
             this.mPages.Initialize();
@@ -391,7 +390,7 @@ namespace autodeploy.Wizard.AddProfileTemplate
             // A new template is built even in edit mode, replacing the one passed in. Its starting
             // address and host count come from the host numbers page.
             hostProfileAnswerTemplate = new HostProfileAnswerTemplate(hostProfile, myTocHostNumbers.startingIp, myTocHostNumbers.quantity);
-            foreach (TocParameter param in myTocName) {
+            foreach (TocParameter param in parameterPages) {
                 // Parameter pages that fail validation are left out of the template.
                 if (param.isValid()) {
                     hostProfileAnswerTemplate.profilePath.Add(param.getKey(), param.getProfilePath());
@@ -412,12 +411,11 @@ namespace autodeploy.Wizard.AddProfileTemplate
                 return;
             }
             
-            string strValue = mPageLeaving.Name;
             // Leaving the host numbers page pushes its quantity to every parameter page, so with a
             // quantity of 5 each page works with 5 hosts. The match is on the page's Name, which
             // must stay TocHostNumbers.
-            if (strValue == "TocHostNumbers") {
-            foreach (TocParameter param in myTocName) {
+            if (mPageLeaving.Name == "TocHostNumbers") {
+            foreach (TocParameter param in parameterPages) {
                 param.quantity = this.myTocHostNumbers.quantity;
             }
             }

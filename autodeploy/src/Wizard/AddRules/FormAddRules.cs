@@ -145,10 +145,10 @@ namespace autodeploy.Wizard.AddRules
       /// </summary>
       private List<RulePattern> GetRulePattern(string attribute, string pattern)
       {
-          List<RulePattern> Pattern = new List<RulePattern>();
+          List<RulePattern> rulePatterns = new List<RulePattern>();
           if (String.IsNullOrEmpty(pattern))
           {
-              return Pattern;
+              return rulePatterns;
           }
 
           // The placeholder hides escaped commas from Split and is turned back into a comma in
@@ -161,9 +161,9 @@ namespace autodeploy.Wizard.AddRules
               myRulePattern.attribute = attribute;
               myRulePattern.type="none";
               myRulePattern.pattern = p.Replace("<!comma!>",",");
-              Pattern.Add(myRulePattern);
+              rulePatterns.Add(myRulePattern);
           }
-          return Pattern;
+          return rulePatterns;
       }
 
       /// <summary>
@@ -282,9 +282,9 @@ namespace autodeploy.Wizard.AddRules
                  
                   patterns = new RulePattern[pl.Count];
                   int pos = 0;
-                 foreach (RulePattern i in pl)
+                 foreach (RulePattern pattern in pl)
                  {
-                     patterns[pos] = i;
+                     patterns[pos] = pattern;
                      pos++;
                  }
                  

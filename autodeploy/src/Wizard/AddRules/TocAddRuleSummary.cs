@@ -73,7 +73,7 @@ namespace autodeploy.Wizard.AddRules
 
             RemoteImageProfile remoteImageProfile = null;
             HostProfile hostProfile = null;
-            ManagedEntity ObjectPreviousFolder = null;
+            ManagedEntity previousFolder = null;
 
             StringBuilder strBuilder = new StringBuilder();
             strBuilder.Append("{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0\\fnil\\fcharset0 Tahoma;}}\\viewkind4\\uc1\\pard\\lang1033\\f0\\fs17");
@@ -81,8 +81,8 @@ namespace autodeploy.Wizard.AddRules
             strBuilder.Append("\\viewkind4\\uc1\\pard\\sl280\\slmult1\\f0\\fs17\\par");
             string remoteImageProfileName = string.Empty; ;
             string hostProfileName = string.Empty; ;
-            string Folder = string.Empty; ;
-            string PatternList = string.Empty; ;
+            string folderName = string.Empty; ;
+            string patternList = string.Empty; ;
             string deployLocation = string.Empty;
 
             // Only in edit mode are the previous values collected; in add mode they stay empty,
@@ -101,7 +101,7 @@ namespace autodeploy.Wizard.AddRules
                         obj.GetType() == typeof(ClusterComputeResource) ||
                         obj.GetType() == typeof(Datacenter) ||
                         obj.GetType() == typeof(Folder))
-                            ObjectPreviousFolder = (ManagedEntity)obj;
+                            previousFolder = (ManagedEntity)obj;
                         
                 }
 
@@ -111,9 +111,9 @@ namespace autodeploy.Wizard.AddRules
                 // profile still shows Previous and New.
                 remoteImageProfileName = (remoteImageProfile == null ? "None" : remoteImageProfile.Name);
                 hostProfileName = (hostProfile == null ? "None" : hostProfile.GetName());
-                Folder = (ObjectPreviousFolder == null ? "None" : ObjectPreviousFolder.GetName());
+                folderName = (previousFolder == null ? "None" : previousFolder.GetName());
                 // An empty or missing pattern list is shown as "All Hosts".
-                PatternList = (deployRule.PatternList == null || deployRule.PatternList.Length == 0 ? "All Hosts" : deployRule.PatternListToRtf());
+                patternList = (deployRule.PatternList == null || deployRule.PatternList.Length == 0 ? "All Hosts" : deployRule.PatternListToRtf());
                 myBoss.getPattern();
             }
 
@@ -148,9 +148,9 @@ namespace autodeploy.Wizard.AddRules
             }
 
             strBuilder.Append("\\b Host Folder   \\b0 ");
-            if (Folder != string.Empty && Folder != newFolder)
+            if (folderName != string.Empty && folderName != newFolder)
             {
-                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", Folder);
+                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", folderName);
                 strBuilder.AppendFormat("\\i \\tab New \\i0    \\tab:   {0} \\par\\par ", newFolder);
             }
             else
@@ -162,7 +162,7 @@ namespace autodeploy.Wizard.AddRules
             // because the two RTF renderings are not compared.
             if (deployRule != null)
             {
-                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", PatternList);
+                strBuilder.AppendFormat("\\par\\i \\tab Previous\\i0\\tab:   {0} \\par ", patternList);
                 strBuilder.AppendFormat("\\i \\tab New \\i0    \\tab:  {0} \\par\\par ", myBoss.PatternListToRtf());
             }
             else

@@ -121,7 +121,7 @@ namespace autodeploy.Wizard.AddRules {
                 FillGrid();
                 if (deployRule != null) {
                     //Display selected host profile
-                    foreach (var obj in (object[])deployRule.ItemList) {
+                    foreach (var obj in deployRule.ItemList) {
                         if (obj.GetType() == typeof(HostProfile)) {
                             for (int i = 0; i < _gridProfiles.Rows.Count; i++) {
                                 if (_gridProfiles.Rows[i].Cells[_colName.Name].Tag != null) {
