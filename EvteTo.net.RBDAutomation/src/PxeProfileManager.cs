@@ -27,11 +27,10 @@ namespace EvteTo.net.RBDAutomation
       public ICollection<PxeProfile> GetProfilesByName(string[] name)
       {
          RbdApi.RbdService service = _rbdClient.RbdConnectivityService.WebService;
-         RbdApi.ManagedObjectReference PxProfileManagerRef = this.PxeProfileManagerRef;
          ICollection<PxeProfile> ret = new List<PxeProfile>();
          List<WildcardPattern> matcherList = CommonUtil.CreateMatcher(name);
 
-         foreach (RbdApi.ManagedObjectReference moRef in service.RetrievePxeProfileList(PxProfileManagerRef))
+         foreach (RbdApi.ManagedObjectReference moRef in service.RetrievePxeProfileList(this.PxeProfileManagerRef))
          {
             PxeProfile profile = new PxeProfile(_rbdClient, moRef);
             // A null name short-circuits here, so matcherList is never consulted.

@@ -37,13 +37,11 @@ namespace EvteTo.net.RBDAutomation
             RbdApi.RbdService service = rbdClient.RbdConnectivityService.WebService;
             WaiterManager waiterManager = rbdClient.WaiterManager;
             RbdApi.ManagedObjectReference moRef;
-            SoftwarePackage vib;
             string vibUrl;
 
             // 1.  Upload any VIBs that did not already exist
-            foreach (SoftwarePackage swPkg in profileWrapper.VibList)
+            foreach (SoftwarePackage vib in profileWrapper.VibList)
             {
-                vib = swPkg as SoftwarePackage;
                 // A null base URL means the server cache lacks this package; any other value skips
                 // the download.
                 vibUrl = waiterManager.CacheContentBaseUrl("vib", vib.Guid);
@@ -57,12 +55,9 @@ namespace EvteTo.net.RBDAutomation
                     // VIB didn't exist, check if it was cached
                     string tempFileName = Path.GetTempFileName();
 
-                    DepotManager dm = null;
+                    DepotManager dm = IfServer.Instance.DepotManager;
                     bool urlPreferred = true;
 
-                        dm = IfServer.Instance.DepotManager;
-                        urlPreferred = true;
-                    
                     // Each downloaded package gets its own task. The task is set to running before
                     // the download and ends as success or error.
                     TaskInfo taskInfo = rbdClient.createTaskInfo(rbdClient.VimClient, com_evteto_rbd_injectIntoCache);
@@ -256,7 +251,7 @@ namespace EvteTo.net.RBDAutomation
 
             // The Uid uses the same "<type>-<value>" RDN under the client connection that
             // ConvertToRbdMoRef parses.
-            Types.ManagedObjectReferenceImpl _moref = new Types.ManagedObjectReferenceImpl(client)
+            Types.ManagedObjectReferenceImpl objectRef = new Types.ManagedObjectReferenceImpl(client)
             {
                 Id = moref.Value,
                 WsdlTypeName = moref.type,
@@ -266,20 +261,20 @@ namespace EvteTo.net.RBDAutomation
 
             String uid = moref.type + "-" + moref.Value;
 
-            object ret1;
+            object result;
 
             try
             {
-                ret1 = Types.ManagedObjectReferenceImpl.ToManagedObject(_moref, client.VimClient.service);
+                result = Types.ManagedObjectReferenceImpl.ToManagedObject(objectRef, client.VimClient.service);
             }
             catch (Exception e)
             {
                 // Any lookup failure gives a DeletedObject carrying "<type>-<value>" instead of an
                 // exception.
-                ret1 = new Types.DeletedObject(client, uid);
+                result = new Types.DeletedObject(client, uid);
             }
 
-            return ret1;
+            return result;
 
         }
     }

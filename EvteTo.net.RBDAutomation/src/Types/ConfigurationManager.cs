@@ -70,7 +70,7 @@ namespace EvteTo.net.RBDAutomation.Types
 
                 // The session key is appended without URL encoding, and serverAddress must already
                 // end with a slash.
-                String envinfo = String.Format("{0}rbd/extension-info?&vimSessionKey={1}",
+                String extensionInfoUrl = String.Format("{0}rbd/extension-info?&vimSessionKey={1}",
                     serverAddress,
                     _rbdClient.VimClient.key);
 
@@ -80,7 +80,7 @@ namespace EvteTo.net.RBDAutomation.Types
                 StringBuilder sb = new StringBuilder();
                 byte[] buf = new byte[8192];
                 HttpWebRequest req = (HttpWebRequest)
-                   WebRequest.Create(envinfo);
+                   WebRequest.Create(extensionInfoUrl);
                 using (HttpWebResponse response = (HttpWebResponse)
                    req.GetResponse())
                 using (Stream resStream = response.GetResponseStream())

@@ -77,7 +77,7 @@ namespace EvteTo.net.RBDAutomation.Types
                 /*Find the profile path in the data structure used to
                  * map the parameters under different policies to the host.
                  */
-                ProfilePath path = (ProfilePath)this.profilePath[profilePathKey];
+                ProfilePath path = this.profilePath[profilePathKey];
 
                 // Only empty strings and zero integers are replaced. Values already set in the
                 // host profile are kept, and getNext(index) supplies the host-specific value.

@@ -99,13 +99,13 @@ namespace EvteTo.net.RBDAutomation.Types
         /// completes
         /// </summary>
         /// 
-        static object[] getVMHostImageProfile = new object[MAX_THREAD];
-        static object[] getVMHostMatchingRules = new object[MAX_THREAD];
+        static object[] imageProfileLocks = new object[MAX_THREAD];
+        static object[] matchingRulesLocks = new object[MAX_THREAD];
 
         static pxeHostSystem() {
             for (int i = 0; i < MAX_THREAD; ++i) {
-                getVMHostImageProfile[i] = new object();
-                getVMHostMatchingRules[i] = new object();
+                imageProfileLocks[i] = new object();
+                matchingRulesLocks[i] = new object();
             }
         }
 
@@ -136,8 +136,8 @@ namespace EvteTo.net.RBDAutomation.Types
                 // We lock so that only one thread could execute the retrieval at a time.
                 // Rest of the threads wait till the previous call is executed.
                 // ------------- Thread safe execution -------------------
-                // Uses the pool of getVMHostImageProfile object
-                lock (getVMHostImageProfile[index % MAX_THREAD])
+                // Uses the lock pool imageProfileLocks
+                lock (imageProfileLocks[index % MAX_THREAD])
                 {
                     // The assignment happens inside the lock, but readers outside the lock may see
                     // the old value until it completes.
@@ -177,8 +177,8 @@ namespace EvteTo.net.RBDAutomation.Types
                 List<DeployRule> newRuleList;
                 // Load the deployrules from the server
                 // ------------- Thread safe execution -------------------
-                // Uses the pool of getVMHostMatchingRules object
-                lock (getVMHostMatchingRules[index % MAX_THREAD])
+                // Uses the lock pool matchingRulesLocks
+                lock (matchingRulesLocks[index % MAX_THREAD])
                 {
                     newRuleList = rbdClient.GetVMHostMatchingRules(hostSystem);
                     // newRuleList is dereferenced by Count below, so a null result from the client
@@ -511,33 +511,33 @@ namespace EvteTo.net.RBDAutomation.Types
                     // input needed
                     Vmomi.Profile.Host.AnswerFile answerFile = null;
 
-                    Vmomi.TaskInfo taskInfo2 = rbdClient.createTaskInfo(rbdClient.VimClient, hostSystem, "com.evteto.rbd.guiApplyHostProfileAnswerTemplate");
+                    Vmomi.TaskInfo answerFileTaskInfo = rbdClient.createTaskInfo(rbdClient.VimClient, hostSystem, "com.evteto.rbd.guiApplyHostProfileAnswerTemplate");
                     try
                     {
-                        taskInfo2.Task.SetState(Vmomi.TaskInfo.State.running);
+                        answerFileTaskInfo.Task.SetState(Vmomi.TaskInfo.State.running);
                         answerFile = hostProfileAnswerTemplate.getAnswerFile(managementIp, execResult.RequireInput);
-                        taskInfo2.Task.SetState(Vmomi.TaskInfo.State.success);
+                        answerFileTaskInfo.Task.SetState(Vmomi.TaskInfo.State.success);
                     }
                     catch (Exception ex)
                     {
-                        rbdClient.setTaskError(taskInfo2, ex.Message);
+                        rbdClient.setTaskError(answerFileTaskInfo, ex.Message);
                         throw new DeployAutomationError(ex);
                     }
 
                     //Step (4)
                     // Try again to execute the answer template this time it should be successfull
-                    Vmomi.TaskInfo taskInfo3 = rbdClient.createTaskInfo(rbdClient.VimClient, hostSystem, "com.evteto.rbd.guiCheckHostProfileAnswerTemplate");
+                    Vmomi.TaskInfo recheckTaskInfo = rbdClient.createTaskInfo(rbdClient.VimClient, hostSystem, "com.evteto.rbd.guiCheckHostProfileAnswerTemplate");
                     try
                     {
-                        taskInfo3.Task.SetState(Vmomi.TaskInfo.State.running);
+                        recheckTaskInfo.Task.SetState(Vmomi.TaskInfo.State.running);
                         // The second execution uses only the generated user input. A second
                         // needInput status returns false instead of looping.
                         execResult = _associatedProfile.Execute(this, answerFile.UserInput);
-                        taskInfo3.Task.SetState(Vmomi.TaskInfo.State.success);
+                        recheckTaskInfo.Task.SetState(Vmomi.TaskInfo.State.success);
                     }
                     catch (Exception ex)
                     {
-                        rbdClient.setTaskError(taskInfo3, ex.Message);
+                        rbdClient.setTaskError(recheckTaskInfo, ex.Message);
                         throw new DeployAutomationError(ex);
                     }
                     if (execResult.Status_ == EXECUTE_RESULT_SUCCESS)
