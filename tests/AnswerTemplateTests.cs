@@ -11,7 +11,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The Answer Template tab and its wizard (issue 8: job 7).
+   /// The Answer Template tab and its wizard.
    /// </summary>
    public class AnswerTemplateTests
    {

@@ -8,7 +8,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The plug-in's grid controls and filter menu (issue 4).
+   /// The plug-in's grid controls and filter menu.
    /// </summary>
    public class ControlsTests
    {

@@ -11,7 +11,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The Deploy Rule tab and its wizard (issue 5: job 5).
+   /// The Deploy Rule tab and its wizard.
    /// </summary>
    public class DeployRuleTests
    {

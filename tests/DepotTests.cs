@@ -11,7 +11,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The Software Depot and Image Profile tabs (issue 7: jobs 3 and 4).
+   /// The Software Depot and Image Profile tabs.
    /// </summary>
    public class DepotTests : IClassFixture<LoadedPlugin>
    {

@@ -16,7 +16,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The Hosts tab and the host wrapper it shows (issue 6: job 6).
+   /// The Hosts tab and the host wrapper it shows.
    /// </summary>
    public class HostsTests
    {

@@ -17,7 +17,7 @@ using Xunit;
 namespace AutoDeploy.Tests
 {
    /// <summary>
-   /// The plug-in loaded by the stand-in host client (issue 4: jobs 1, 8 and 9).
+   /// The plug-in loaded by the stand-in host client.
    /// </summary>
    public class PluginTests : IClassFixture<LoadedPlugin>
    {
@@ -29,7 +29,7 @@ namespace AutoDeploy.Tests
       }
 
       [Fact]
-      public void LoadConnectsTheServersAndDepotsAndEnablesEverySixTabs()
+      public void LoadConnectsTheServersAndDepotsAndEnablesAllSixTabs()
       {
          Assert.Equal(new[] { "Software Depot", "Image Profile", "Deploy Rule", "Hosts", "Answer Template", "Auto Deploy Server" },
             Ui.Run(() => loaded.View.Buttons.Cast<ButtonEx>().Where(b => b.Enabled && b.Visible).Select(b => b.Text).ToArray()));
@@ -90,7 +90,7 @@ namespace AutoDeploy.Tests
    }
 
    /// <summary>
-   /// Loads that end or that find no valid server (issue 4: job 2 and job 1's partial view).
+   /// Loads that end or that find no valid server.
    /// </summary>
    public class PluginLoadTests
    {
@@ -136,7 +136,7 @@ namespace AutoDeploy.Tests
    }
 
    /// <summary>
-   /// The plug-in's settings in autodeploy.dll.config beside autodeploy.dll (issue 4).
+   /// The plug-in's settings in autodeploy.dll.config beside autodeploy.dll.
    /// </summary>
    public class SettingsTests
    {

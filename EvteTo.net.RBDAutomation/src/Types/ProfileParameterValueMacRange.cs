@@ -26,7 +26,7 @@ namespace EvteTo.net.RBDAutomation.Types
                 nextbyte = (byte)sum;
                 string lastIdx = string.Format("{0:X}", nextbyte);
                 // The carry goes on into each earlier byte that wraps past 0xFF too.
-                for (int i = 4; i >= 0 && sum > 0xFF; i--)
+                for (int i = 4; i >= 0 && sum > byte.MaxValue; i--)
                 {
                     sum = Convert.ToByte(macaddress[i], 16) + 1;
                     macaddress[i] = string.Format("{0:X2}", (byte)sum);

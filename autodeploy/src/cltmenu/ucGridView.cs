@@ -58,12 +58,12 @@ namespace autodeploy.cltmenu
       this._grid.RowBackgroundColorDisabled = System.Drawing.SystemColors.Window;
       this._grid.RowBackgroundColorInactive = System.Drawing.SystemColors.Window;
       this._grid.RowHeadersVisible = false;
-      this._grid.RowSelectedBorderColorActive = System.Drawing.Color.FromArgb(70, 130, 180);
+      this._grid.RowSelectedBorderColorActive = System.Drawing.Color.SteelBlue;
       this._grid.RowSelectedBorderColorInactive = System.Drawing.Color.FromArgb(76, 134, 183);
-      this._grid.SelectedCellBorderColor = System.Drawing.Color.FromArgb(0, 0, 255);
-      this._grid.SelectedRowBackgroundColorActive = System.Drawing.Color.FromArgb(176, 196, 222);
+      this._grid.SelectedCellBorderColor = System.Drawing.Color.Blue;
+      this._grid.SelectedRowBackgroundColorActive = System.Drawing.Color.LightSteelBlue;
       this._grid.SelectedRowBackgroundColorInactive = System.Drawing.Color.FromArgb(235, 240, 247);
-      this._grid.SortColumnBackgroundColor = System.Drawing.Color.FromArgb(245, 245, 245);
+      this._grid.SortColumnBackgroundColor = System.Drawing.Color.WhiteSmoke;
       this._grid.DataError += delegate { };
       // 
       // _pnlButtons
